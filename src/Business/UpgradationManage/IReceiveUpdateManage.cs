@@ -1,0 +1,7 @@
+namespace DaliGatewayConfiguration.Business.UpgradationManage
+{
+    public interface IReceiveUpgradeManage
+    {
+        void ReceiveUpgradeManageMessage(string fun, string recStr);
+    }
+}

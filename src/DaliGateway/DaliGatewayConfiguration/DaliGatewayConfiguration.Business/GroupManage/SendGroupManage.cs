@@ -1,0 +1,42 @@
+using DaliGatewayConfiguration.Common;
+using DaliGatewayConfiguration.Models.Model;
+using DaliGatewayConfiguration.Models.ViewModel;
+using System.Collections.Generic;
+using System.Text;
+
+namespace DaliGatewayConfiguration.Business.GroupManage
+{
+    public class SendGroupManage : ISendGroupManage
+    {
+        /// <summary>
+        /// 设备分组配置
+        /// </summary>
+        /// <param name="chal"></param>
+        /// <param name="adr"></param>
+        /// <param name="ecgadr"></param>
+        /// <param name="gs"></param>
+        public void DeviceGroupConfig(string chal, string adr, string ecgadr, List<string> gs)
+        {
+            int sid = GlobalDataModel.GetSessionId;
+            string gsStr = string.Join("|", gs);
+            string deviceStr = "chal=" + chal + ",adr=" + adr + ",no=" + ecgadr + ",grps=|" + gsStr;
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;{3};", sid, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.DeviceGroupConfig, deviceStr);
+            string sendStr = "#" + cmdStr + Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr)) + "*";
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.DeviceGroupConfig);
+        }
+
+        /// <summary>
+        /// 读取设备配置信息
+        /// </summary>
+        /// <param name="sid"></param>
+        /// <param name="chal"></param>
+        /// <param name="adr"></param>
+        /// <param name="cft"></param>
+        public void ReadDeviceConfigInfo(int sid,string chal, string adr, string cft)
+        {
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3},adr={4},cft={5};", sid, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.RealDeviceInfo, chal, adr, cft);
+            string sendStr = "#" + cmdStr + Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr)) + "*";
+            KnxComm.SendMessage.EnqueueSendQueue(sid,sendStr, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.RealDeviceInfo);
+        }
+    }
+}

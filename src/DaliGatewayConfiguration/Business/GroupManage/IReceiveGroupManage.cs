@@ -1,0 +1,7 @@
+namespace DaliGatewayConfiguration.Business.GroupManage
+{
+    public interface IReceiveGroupManage
+    {
+        void ReceiveGroupManageMessage(string fun, string recStr);
+    }
+}

@@ -1,0 +1,44 @@
+using DaliGatewayConfiguration.Models.ViewModel;
+using System.Threading.Tasks;
+using System.Windows;
+using DaliGatewayConfiguration.Views;
+
+namespace DaliGatewayConfiguration.Common
+{
+    public class ProgressBarHelper
+    {
+        public static void ProgressBarView(int time)
+        {
+            Task.Run(() =>
+            {
+                var count = 50;
+                int total = time * 1000;
+                GlobalDataViewModel.Instance.ProgressBarMaximum = total / count;
+                for (int i = 0; i <= total / count; i++)
+                {
+                    GlobalDataViewModel.Instance.ProgressBarValue = i;
+                    System.Threading.Thread.Sleep(count);
+                }
+            });
+
+        }
+
+        public static void UpgradeProgressBox()
+        {
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                var window = Application.Current.MainWindow;
+                var showWindow = new MyUpgradeShowBox();
+                showWindow.Width = 350;
+                showWindow.Height = 250;
+                showWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                if (window != null)
+                {
+                    showWindow.Owner = window;
+                }
+
+                showWindow.ShowDialog();
+            });
+        }
+    }
+}
