@@ -12,7 +12,7 @@ using DaliGatewayConfiguration.Common;
 using DaliGatewayConfiguration.Enums;
 using DaliGatewayConfiguration.Models.Model;
 using DaliGatewayConfiguration.Models.ViewModel;
-using DaliGatewayConfiguration.Views.Upgrade;
+using static DaliGatewayConfiguration.Views.Upgrade;
 
 namespace DaliGatewayConfiguration.KnxComm
 {

@@ -1,14 +1,11 @@
 using DaliGatewayConfiguration.Business.UpgradationManage;
 using DaliGatewayConfiguration.Common;
-using DaliGatewayConfiguration.Extensions;
 using DaliGatewayConfiguration.Models.ViewModel;
 using System.Windows.Controls;
 using DaliGatewayConfiguration.Enums;
 using System;
 using System.IO.Ports;
-using DaliGatewayConfiguration.KnxInterface;
 using System.Threading.Tasks;
-using DaliGatewayConfiguration.DeviceManage;
 using DaliGatewayConfiguration.KnxComm;
 using System.Windows;
 using DaliGatewayConfiguration.Models.Model;

@@ -683,7 +683,7 @@ namespace DaliGatewayConfiguration.Models.ViewModel
         {
             get
             {
-                var ColourTypeName = EnumExtensions.ToDescriptionString(EnumExtensions.StringToEnum<ColourType>(colourType));
+                var ColourTypeName = EnumExtensions.ToDescriptionString(EnumExtensions.StringToEnum(colourType));
                 return ColourTypeName;
             }
             set

@@ -1,6 +1,5 @@
 using DaliGatewayConfiguration.Common;
 using DaliGatewayConfiguration.Enums;
-using DaliGatewayConfiguration.Models.Data;
 using Knx.Ets.Sdk.Project;
 
 namespace DaliGatewayConfiguration.Models.ViewModel

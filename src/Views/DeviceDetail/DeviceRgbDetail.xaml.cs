@@ -292,7 +292,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         /// <param name="groups"></param>
         public void SetDeviceGroup(string groups)
         {
-            App.Current.Dispatcher.Invoke(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 var wrapGroups = DeviceGroupPanel.Children;
 
@@ -324,7 +324,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         /// <param name="scenes"></param>
         public void SetDeviceScene(string scenes)
         {
-            App.Current.Dispatcher.Invoke(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // 解析数据
                 var wrapGroups = ScenarioCnfigGrid.Children;

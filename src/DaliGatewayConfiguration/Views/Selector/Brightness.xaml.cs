@@ -50,7 +50,7 @@ namespace DaliGatewayConfiguration.Views.Selector
 
             list.CurrentBrightness = viewModel.BrightnessVal.ToString();
 
-            var mm = sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), "bt", $"{viewModel.BrightnessVal}");
+            sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), "bt", $"{viewModel.BrightnessVal}");
         }
 
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)

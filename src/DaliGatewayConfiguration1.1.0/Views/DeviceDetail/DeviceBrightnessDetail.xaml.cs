@@ -7,14 +7,11 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using DaliGatewayConfiguration.Business.DeviceManage;
 using DaliGatewayConfiguration.Business.GroupManage;
-using DaliGatewayConfiguration.Business.MonitorManage;
 using DaliGatewayConfiguration.Business.SceneManage;
 using DaliGatewayConfiguration.Common;
 using DaliGatewayConfiguration.Enums;
 using DaliGatewayConfiguration.Models.Model;
 using DaliGatewayConfiguration.Models.ViewModel;
-using DaliGatewayConfiguration.Views.Model;
-using DaliGatewayConfiguration.Views.Navigation;
 
 namespace DaliGatewayConfiguration.Views.DeviceDetail
 {
@@ -234,7 +231,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         #region 機器設定読込
         public void SetDeviceConfig(DeviceInfoModel model)
         {
-            if (((int)model.ColourType) != (int)ColourType.LC) return;
+            if (((int)model.ColourType) != (int)DeviceTypeEnum.LAM) return;
             viewModel.PowerOnBrightness = model.PowerOnBrightness;
             viewModel.PowerOffBrightness = model.PowerOffBrightness;
             viewModel.FadeTime = model.FadeTime;

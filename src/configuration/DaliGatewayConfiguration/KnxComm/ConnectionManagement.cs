@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DaliGatewayConfiguration.Common;
 using DaliGatewayConfiguration.Models.ViewModel;
-using Knx.Ets.Sdk.DomXml;
 using Knx.Ets.Sdk.Network;
 using Knx.Ets.Sdk.Project;
 

@@ -1,4 +1,5 @@
 using DaliGatewayConfiguration.Common;
+using DaliGatewayConfiguration.Enums;
 using DaliGatewayConfiguration.Models.Model;
 using DaliGatewayConfiguration.Models.ViewModel;
 using System.Collections.Generic;
@@ -20,9 +21,9 @@ namespace DaliGatewayConfiguration.Business.GroupManage
             int sid = GlobalDataModel.GetSessionId;
             string gsStr = string.Join("|", gs);
             string deviceStr = "chal=" + chal + ",adr=" + adr + ",no=" + ecgadr + ",grps=|" + gsStr;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;{3};", sid, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.DeviceGroupConfig, deviceStr);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;{3};", sid, (int)CmdEnum.GroupManage, (int)GroupManageFunEnum.DeviceGroupConfig, deviceStr);
             string sendStr = "#" + cmdStr + Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr)) + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.DeviceGroupConfig);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.GroupManage, (int)GroupManageFunEnum.DeviceGroupConfig);
         }
 
         /// <summary>
@@ -34,9 +35,9 @@ namespace DaliGatewayConfiguration.Business.GroupManage
         /// <param name="cft"></param>
         public void ReadDeviceConfigInfo(int sid,string chal, string adr, string cft)
         {
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3},adr={4},cft={5};", sid, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.RealDeviceInfo, chal, adr, cft);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3},adr={4},cft={5};", sid, (int)CmdEnum.GroupManage, (int)GroupManageFunEnum.AskDeviceGroupConfig, chal, adr, cft);
             string sendStr = "#" + cmdStr + Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr)) + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid,sendStr, (int)EnumDefine.CmdEnum.Group, (int)EnumDefine.CmdGroup.RealDeviceInfo);
+            KnxComm.SendMessage.EnqueueSendQueue(sid,sendStr, (int)CmdEnum.GroupManage, (int)GroupManageFunEnum.AskDeviceGroupConfig);
         }
     }
 }

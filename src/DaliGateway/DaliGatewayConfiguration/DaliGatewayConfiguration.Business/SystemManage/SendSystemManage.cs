@@ -1,6 +1,7 @@
 using System.Text;
 using DaliGatewayConfiguration.KnxComm;
 using DaliGatewayConfiguration.Common;
+using DaliGatewayConfiguration.Enums;
 using DaliGatewayConfiguration.Models.Model;
 using DaliGatewayConfiguration.Models.ViewModel;
 
@@ -18,12 +19,12 @@ namespace DaliGatewayConfiguration.Business.SystemManage
         public void StopOperate()
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3};", sid, (int)EnumDefine.CmdEnum.System, (int)EnumDefine.CmdSystem.Stop, GlobalDataViewModel.Instance.ChannelValue);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3};", sid, (int)CmdEnum.System, (int)SystemManageFunEnum.StopOperate, GlobalDataViewModel.Instance.ChannelValue);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
             GlobalDataModel.StopCode = false;
             GlobalDataModel.SendQueue = new System.Collections.Concurrent.ConcurrentQueue<KnxMessageModel<string>>();
-            SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.System, (int)EnumDefine.CmdSystem.Stop);
+            SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.System, (int)SystemManageFunEnum.StopOperate);
             GlobalDataModel.StopCode = true;
         }
         /// <summary>
@@ -32,10 +33,10 @@ namespace DaliGatewayConfiguration.Business.SystemManage
         public void CurrentVoltag(string chal)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3};", sid, (int)EnumDefine.CmdEnum.System, (int)EnumDefine.CmdSystem.CurrentVoltag, chal);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;chal={3};", sid, (int)CmdEnum.System, (int)SystemManageFunEnum.CurrentVoltag, chal);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.System, (int)EnumDefine.CmdSystem.CurrentVoltag);
+            SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.System, (int)SystemManageFunEnum.CurrentVoltag);
         }
 
         /// <summary>
@@ -44,10 +45,10 @@ namespace DaliGatewayConfiguration.Business.SystemManage
         public void ChannelType()
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;", sid, (int)EnumDefine.CmdEnum.System, (int)EnumDefine.CmdSystem.DriveInfo);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;", sid, (int)CmdEnum.System, (int)SystemManageFunEnum.ChannelType);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.System, (int)EnumDefine.CmdSystem.DriveInfo);
+            SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.System, (int)SystemManageFunEnum.ChannelType);
         }
 
     }

@@ -1,4 +1,5 @@
 using DaliGatewayConfiguration.Common;
+using DaliGatewayConfiguration.Enums;
 using DaliGatewayConfiguration.Models.Model;
 using DaliGatewayConfiguration.Models.ViewModel;
 using System.Text;
@@ -14,10 +15,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void QueryHostType(string id)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.ChangeFlag, id);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.HostType, id);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.ChangeFlag);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.HostType);
         }
 
         /// <summary>
@@ -27,10 +28,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void QueryHostInfo(string id)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.ReadInfo, id);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.HostInfo, id);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.ReadInfo);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.HostInfo);
         }
 
         /// <summary>
@@ -41,10 +42,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void UpdateFirmwareLen(string id,long len)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},firewarelen={4};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.FirewareLen, id, len);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},firewarelen={4};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareLen, id, len);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.FirewareLen);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareLen);
         }
 
         /// <summary>
@@ -58,10 +59,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void UpdateFirmwareData(string id, int num, int flag, int len, string data)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},framenum={4},fireflag={5},firefirewaredata={6},firedatalen={7};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.FirewareData, id, num, flag, len, data);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},framenum={4},fireflag={5},firefirewaredata={6},firedatalen={7};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareData, id, num, flag, len, data);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.FirewareData);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareData);
         }
 
         /// <summary>
@@ -72,10 +73,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void UpdateFinish(string id, long len)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},firewarelen={4};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.FinishUpdate, id, len);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},firewarelen={4};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareFinish, id, len);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.FinishUpdate);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareFinish);
         }
 
         /// <summary>
@@ -85,10 +86,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void UpdateFirmwareStart(string id)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.UpgradeStart, id);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareStart, id);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.UpgradeStart, 20);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareStart, 20);
         }
 
         /// <summary>
@@ -98,10 +99,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void CheckUpdate(string id)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.CheckUpdateFlag, id);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.Check, id);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
-            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)EnumDefine.CmdEnum.Update, (int)EnumDefine.CmdUpgrad.CheckUpdateFlag, 60);
+            KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.Check, 60);
         }
     }
 }
