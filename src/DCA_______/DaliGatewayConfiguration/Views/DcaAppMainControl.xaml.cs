@@ -233,13 +233,13 @@ namespace DaliGatewayConfiguration.Views
             {
                 diagnosis.viewModel.Total = statisticsModel.Total;
                 diagnosis.viewModel.FaultCount = statisticsModel.FaultCount;
-                diagnosis.viewModel.TotalPercen = statisticsModel.FaultCount;
+                diagnosis.viewModel.TotalPercen = statisticsModel.TotalPercen;
                 diagnosis.viewModel.LampTotal = statisticsModel.LampTotal;
                 diagnosis.viewModel.LampFaultCount = statisticsModel.LampFaultCount;
-                diagnosis.viewModel.LampPercen = statisticsModel.FaultCount;
+                diagnosis.viewModel.LampPercen = statisticsModel.LampPercen;
                 diagnosis.viewModel.AmperiteTotal = statisticsModel.AmperiteTotal;
                 diagnosis.viewModel.AmperiteFaultCount = statisticsModel.AmperiteFaultCount;
-                diagnosis.viewModel.AmperiteFaultPercen = statisticsModel.FaultCount;
+                diagnosis.viewModel.AmperiteFaultPercen = statisticsModel.AmperiteFaultPercen;
             }
             else
             {
