@@ -48,11 +48,13 @@ namespace DaliGatewayConfiguration.Views
                 deviceGroupList = new DeviceGroupList();
                 deviceListFrame.Navigate(deviceGroupList);
                 deviceSensorList = new DeviceSensorList();
+                deviceSensorFrame.Navigate(deviceSensorList);
                 scene = new Scene();
                 sceneFrame.Navigate(scene);
                 diagnosis = new Diagnosis();
                 diagnosisFrame.Navigate(diagnosis);
                 upgradeFrame.Navigate(new Views.Upgrade());
+                bottomStatusControl.Content = new BottomStatusControl();
             }
             catch (Exception ex)
             {

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using DaliGatewayConfiguration.Business.SystemManage;
 using DaliGatewayConfiguration.Models.ViewModel;
 
 namespace DaliGatewayConfiguration.Views
@@ -13,6 +14,8 @@ namespace DaliGatewayConfiguration.Views
         {
             InitializeComponent();
             this.Resources.MergedDictionaries.Add(GlobalDataViewModel.Instance.LanguageResources);
+            //总线电流电压
+            ReceiveSystemManage.delegateCurrentVoltag = new ReceiveSystemManage.DelegateCurrentVoltag(value => GlobalDataViewModel.Instance.CurrentVoltag = value);
         }
     }
 }
