@@ -22,16 +22,16 @@ namespace Knx.Ets.Sdk.Network
 
         public int MaxUsedApduLength { get; set; }
 
-        public bool IsConnected { get; private set; }
+        private bool connected;
 
         public void Connect()
         {
-            IsConnected = true;
+            connected = true;
         }
 
         public void Disconnect()
         {
-            IsConnected = false;
+            connected = false;
         }
 
         public void Dispose()
@@ -46,7 +46,7 @@ namespace Knx.Ets.Sdk.Network
         /// </summary>
         public byte ReadFunctionProperty(byte objectIndex, byte propertyId, byte[] data, ref byte[] response)
         {
-            if (!IsConnected) throw new InvalidOperationException("Not connected");
+            if (!connected) throw new InvalidOperationException("Not connected");
             byte control = data[1];
             if ((control & 0x04) != 0)
             {
