@@ -48,7 +48,6 @@ namespace DaliGatewayConfiguration.Views
                 deviceGroupList = new DeviceGroupList();
                 deviceListFrame.Navigate(deviceGroupList);
                 deviceSensorList = new DeviceSensorList();
-                deviceSensorFrame.Navigate(deviceSensorList);
                 scene = new Scene();
                 sceneFrame.Navigate(scene);
                 diagnosis = new Diagnosis();
