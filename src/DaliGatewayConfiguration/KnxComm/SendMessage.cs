@@ -71,6 +71,8 @@ namespace DaliGatewayConfiguration.KnxComm
             {
                 // 启动时先默认连接
                 connectionManagement.Connect();
+                GlobalDataViewModel.Instance.EtsStatus = ReceiveAckEnum.Success;
+                new SendSystemManage().ChannelType();
                 while (true)
                 {
                     try
