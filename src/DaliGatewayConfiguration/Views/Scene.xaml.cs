@@ -549,6 +549,9 @@ namespace DaliGatewayConfiguration.Views
             foreach (var scene in allSceneList)
             {
                 var model = CreateSceneManageModel(scene);
+                model.Scsno = scene.SceneId;
+                model.Ksno = scene.KnxSceneId;
+                model.Channel = scene.Channel;
                 sendSceneManage.SceneConfig(model);
             }
         }
@@ -560,8 +563,7 @@ namespace DaliGatewayConfiguration.Views
         private void DataGridCell_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             DataGridCell cell = sender as DataGridCell;
-            ContentPresenter presenter = cell.Content as ContentPresenter;
-            var typeAttribute = presenter.DataContext;
+            var typeAttribute = cell.DataContext;
             var data = (SceneManageViewModel)typeAttribute;
 
             var chal = GlobalDataViewModel.Instance.ChannelValue;
