@@ -163,7 +163,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                                 deviceInfo.PowerOnBrightness = array[1];
                                 break;
                             case "mpbt":
-                                deviceInfo.MinPhysicalBrightness = array[1];
+                                deviceInfo.MinPhysicalBrightness = string.IsNullOrEmpty(array[1]) ? array[1] : (int.Parse(array[1]) / 1000).ToString();
                                 break;
                             case "ofbt":
                                 deviceInfo.PowerOffBrightness = array[1];

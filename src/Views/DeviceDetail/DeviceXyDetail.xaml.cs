@@ -420,7 +420,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 }
                 dSceneModel.IsEnabled = int.Parse(enb);
                 dSceneModel.Brightness = bt;
-                if (string.IsNullOrEmpty(save))
+                if (!string.IsNullOrEmpty(save))
                 {
                     dev.Scenes.Add(dSceneModel);
                 }

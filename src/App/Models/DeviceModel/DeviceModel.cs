@@ -318,8 +318,7 @@ namespace DaliGatewayConfiguration.Models.Model
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    int mpb = int.Parse(value);
-                    minPhysicalBrightness = (mpb / 1000).ToString();
+                    minPhysicalBrightness = value;
                 }
                 else
                 {

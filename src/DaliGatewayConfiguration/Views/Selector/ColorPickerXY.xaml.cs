@@ -57,8 +57,8 @@ namespace DaliGatewayConfiguration.Views.Selector
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (TextX == null || TextY == null) return;
-            colourView.ColorX = Math.Round(SliderX.Value, 4);
-            colourView.ColorY = Math.Round(SliderY.Value, 4);
+            if (sender == SliderX) colourView.ColorX = Math.Round(e.NewValue, 4);
+            else colourView.ColorY = Math.Round(e.NewValue, 4);
             DelegateValueChanged();
         }
 

@@ -345,6 +345,7 @@ namespace DaliGatewayConfiguration.Views
                 if (!string.IsNullOrEmpty(item))
                 {
                     string cmd = "rgb";
+                    string value = CommonMethod.ColourParameter(this.viewModel.ColourControl);
                     if (int.Parse(this.type) == 3)
                     {
                         cmd = "rgbw";
@@ -352,8 +353,9 @@ namespace DaliGatewayConfiguration.Views
                     else if (int.Parse(this.type) == 4)
                     {
                         cmd = "xy";
+                        value = string.Format("|{0}|{1}", (int)(this.viewModel.ColourControlModel.ColorX * DcaConfiguration.XyConvertValue), (int)(this.viewModel.ColourControlModel.ColorY * DcaConfiguration.XyConvertValue));
                     }
-                    this.sendDeviceManage.DeviceControl(GlobalDataViewModel.Instance.ChannelValue, item, this.type, cmd, CommonMethod.ColourParameter(this.viewModel.ColourControl));
+                    this.sendDeviceManage.DeviceControl(GlobalDataViewModel.Instance.ChannelValue, item, this.type, cmd, value);
                 }
             }
         }
