@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.MasterData;
@@ -36,19 +37,35 @@ namespace Knx.Ets.Sdk.Project
         }
     }
 
-    public class Device : DomObject
+    public class Device : DomObject, INotifyPropertyChanged
     {
+        private CompletionStatus completionStatus;
+
         public Device(Project project)
         {
             Root = project.Root;
             project.Devices.Add(this);
         }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public ProjectRoot Root { get; }
 
         public string Comment { get; set; }
 
-        public CompletionStatus CompletionStatus { get; set; }
+        public CompletionStatus CompletionStatus
+        {
+            get => completionStatus;
+            set
+            {
+                completionStatus = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CompletionStatus)));
+            }
+        }
+
+        public List<ParameterInstanceRef> ParameterInstanceRefs { get; } = new List<ParameterInstanceRef>();
+
+        public List<ComObjectInstanceRef> ComObjectInstanceRefs { get; } = new List<ComObjectInstanceRef>();
 
         /// <summary>The largest APDU the device takes, read from it.</summary>
         public int ReadMaxApduLength { get; set; } = 55;

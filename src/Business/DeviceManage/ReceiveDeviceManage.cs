@@ -130,7 +130,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
             {
                 deviceInfo.Channel = card.Channel;
                 deviceInfo.DeviceAddress = card.DeviceAddress;
-                deviceInfo.EcgAddress = card.EcgAddress;
+                deviceInfo.EcgAddress = card.EcgAddress ?? deviceInfo.EcgAddress;
                 deviceInfo.DeviceType = card.DeviceType;
                 deviceInfo.ColourType = card.ColourType;
             }
@@ -279,7 +279,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                     }
 
                     var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f =>
-                        GlobalDataViewModel.Instance.ChannelValue == chal && f.DeviceAddress == adr);
+                        GlobalDataViewModel.Instance.ChannelValue == chal && f.Channel == chal && f.DeviceAddress == adr);
                     if (device == null)
                         return;
                     device.Channel = chal;
@@ -359,7 +359,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                     }
 
                     var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f =>
-                        GlobalDataViewModel.Instance.ChannelValue == ets.Channel && f.No.ToString() == ets.Ecg);
+                        GlobalDataViewModel.Instance.ChannelValue == ets.Channel && f.Channel == ets.Channel && f.No.ToString() == ets.Ecg);
                     if (device == null)
                         return;
                     device.Channel = GlobalDataViewModel.Instance.ChannelValue;

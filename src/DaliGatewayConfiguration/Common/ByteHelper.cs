@@ -15,7 +15,7 @@ public class ByteHelper
     {
         if (index > 8 || index < 1) return data;
 
-        return value ? (byte)(data | 1 << index) : (byte)(data & ~(1 << index));
+        return value ? (byte)(data | 1 << (8 - index)) : (byte)(data & ~(1 << (8 - index)));
     }
 
     public static bool GetBitValue(byte value, byte bit)

@@ -421,7 +421,7 @@ namespace DaliGatewayConfiguration.Common
             kelvin = Clamp(kelvin, minValue, maxValue);
 
             // 计算色温比例
-            double temperatureRatio = (kelvin - minValue) / (maxValue);
+            double temperatureRatio = (kelvin - minValue) / (maxValue - minValue);
 
             // 进行色彩插值
             System.Windows.Media.Color warmColor = System.Windows.Media.Color.FromRgb(255, 150, 50);
@@ -451,7 +451,7 @@ namespace DaliGatewayConfiguration.Common
             kelvin = Clamp(kelvin, minValue, maxValue);
 
             // 计算色温比例
-            double temperatureRatio = (kelvin - minValue) / (maxValue);
+            double temperatureRatio = (kelvin - minValue) / (maxValue - minValue);
 
             // 进行色彩插值
             System.Windows.Media.Color warmColor = System.Windows.Media.Color.FromRgb(255, 150, 50);

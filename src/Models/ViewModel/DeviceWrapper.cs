@@ -25,6 +25,11 @@ namespace DaliGatewayConfiguration.Models.ViewModel
         {
             _device = device;
             DcaAppMain.SetNowDevice(device);
+            _device.PropertyChanged += DeviceOnPropertyChanged;
+            _parameterRefViewSource = new CollectionViewSource { Source = _device.ParameterInstanceRefs };
+            _parameterRefViewSource.Filter += OnParameterRefViewSourceOnFilter;
+            _comObjectSource = new CollectionViewSource { Source = _device.ComObjectInstanceRefs };
+            _comObjectSource.View.CurrentChanged += ActiveComObjectRefChanged;
         }
 
         private void DeviceOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
@@ -91,6 +96,7 @@ namespace DaliGatewayConfiguration.Models.ViewModel
 
         public override void Dispose()
         {
+            _device.PropertyChanged -= DeviceOnPropertyChanged;
             base.Dispose();
         }
     }

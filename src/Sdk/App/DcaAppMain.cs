@@ -212,7 +212,7 @@ namespace DaliGatewayConfiguration
         {
             foreach (var device in devices)
             {
-                device.Comment = string.Empty;
+                device.Comment = device.Comment;
             }
         }
 

@@ -73,7 +73,7 @@ namespace DaliGatewayConfiguration.Models.Model
             get { return image; }
             set {
                 //设置灯管图片
-                if (image.Contains("Other"))
+                if (image.Contains("Other") && DeviceType == DeviceTypeEnum.LAM.IntToString())
                 {
                     if (deviceStatus == "0")
                     {
@@ -135,6 +135,10 @@ namespace DaliGatewayConfiguration.Models.Model
                 {
                     isColourTempType = Visibility.Visible;
                 }
+                else
+                {
+                    isColourTempType = Visibility.Collapsed;
+                }
                 return isColourTempType;
             }
             set
@@ -151,6 +155,10 @@ namespace DaliGatewayConfiguration.Models.Model
                 if (colourType == DeviceTypeEnum.RGB || colourType == DeviceTypeEnum.RGBW || colourType == DeviceTypeEnum.XY)
                 {
                     isColourType = Visibility.Visible;
+                }
+                else
+                {
+                    isColourType = Visibility.Collapsed;
                 }
                 return isColourType;
             }

@@ -59,7 +59,7 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
         public void UpdateFirmwareData(string id, int num, int flag, int len, string data)
         {
             int sid = GlobalDataModel.GetSessionId;
-            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},framenum={4},fireflag={5},firefirewaredata={6},firedatalen={7};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareData, id, num, flag, len, data);
+            string cmdStr = string.Format("{0};cmd={1};fun={2};pst=0;deviceid={3},framenum={4},fireflag={5},firefirewaredata={6},firedatalen={7};", sid, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareData, id, num, flag, data, len);
             string cksh = Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(cmdStr));
             string sendStr = "#" + cmdStr + cksh + "*";
             KnxComm.SendMessage.EnqueueSendQueue(sid, sendStr, (int)CmdEnum.Update, (int)UpgradationManageFunEnum.FirmwareData);
