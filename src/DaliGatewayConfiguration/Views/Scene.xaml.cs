@@ -546,6 +546,8 @@ namespace DaliGatewayConfiguration.Views
 
         private void SceneAllConfig_Click(object sender, RoutedEventArgs e)
         {
+            allSceneList.RemoveAll(r => r.SceneId == sceneId);
+            allSceneList.AddRange(currentSceneList);
             foreach (var scene in allSceneList)
             {
                 var model = CreateSceneManageModel(scene);

@@ -48,7 +48,6 @@ namespace DaliGatewayConfiguration.Views
                 if(openFileDialog.ShowDialog() == true)
                 {
                     filePath = openFileDialog.FileName;
-                    this.FilePath.Text = filePath;
                 }
                 if (string.IsNullOrEmpty(filePath)) return;
 
@@ -67,6 +66,7 @@ namespace DaliGatewayConfiguration.Views
                         upgradeModel.SendAllDataLen = fileLength;
                     }
                 }
+                this.FilePath.Text = filePath;
                 if (upgradeModel.IsAmpleSpace == UpgradeSpaceEnum.YES)
                 {
                     sendUpgradeManage.UpdateFirmwareLen(upgradeModel.DeviceId, upgradeModel.FirmwareLen);

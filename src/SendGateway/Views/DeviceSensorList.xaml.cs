@@ -46,6 +46,7 @@ namespace DaliGatewayConfiguration.Views
         /// </summary>
         private void CreateTemplateControls1()
         {
+            GlobalDataModel.DeviceSensorInfo = new ConcurrentBag<DeviceInfoModel>();
             int no = 63;
             for (int i = 7; i >= 0; i--)
             {

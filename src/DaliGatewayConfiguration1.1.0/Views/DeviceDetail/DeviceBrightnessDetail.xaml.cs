@@ -258,6 +258,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     if (button == null) continue;
 
                     button.Background = new SolidColorBrush(Colors.LightGray);
+                    Groups.Remove(button.Tag.ToString());
 
                     foreach (string str in values)
                     {
@@ -346,19 +347,19 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         #endregion
                     }
                   
-                }
-                var deviceInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
-                if (deviceInfo == null) return;
-                var scene = deviceInfo.Scenes.FirstOrDefault(f => f.No == scsno);
-                if (scene == null)
-                {
-                    scene = new DeviceSceneModel() { No = scsno, IsEnabled = int.Parse(enb), Brightness = btn};
-                    deviceInfo.Scenes.Add(scene);
-                }
-                else
-                {
-                    scene.IsEnabled = int.Parse(enb);
-                    scene.Brightness = btn;
+                    var deviceInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
+                    if (deviceInfo == null) continue;
+                    var scene = deviceInfo.Scenes.FirstOrDefault(f => f.No == scsno);
+                    if (scene == null)
+                    {
+                        scene = new DeviceSceneModel() { No = scsno, IsEnabled = int.Parse(enb), Brightness = btn};
+                        deviceInfo.Scenes.Add(scene);
+                    }
+                    else
+                    {
+                        scene.IsEnabled = int.Parse(enb);
+                        scene.Brightness = btn;
+                    }
                 }
             });
         }
@@ -421,6 +422,10 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             {
                                 DeviceSceneModel model = new DeviceSceneModel() { No = scene.Tag?.ToString(), IsEnabled = (scene.IsChecked ?? false) == true ? 1 : 0 };
                                 Scenes.Add(model);
+                            }
+                            else
+                            {
+                                item.IsEnabled = (scene.IsChecked ?? false) == true ? 1 : 0;
                             }
                         }
                         else if (frameworkElement.Name.Contains("SceneBrightness"))

@@ -263,6 +263,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     if (button == null)
                         continue;
                     button.Background = new SolidColorBrush(Colors.LightGray);
+                    Groups.Remove(button.Tag.ToString());
                     foreach (var l in arrGroup)
                     {
                         if (l == button.Tag.ToString())
@@ -355,28 +356,28 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
 
                         }
                     }
-                }
 
-                //更新数据模型
-                var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
-                if (device == null) return;
-                var scene1 = device.Scenes.FirstOrDefault(f => f.No == scsno);
-                if (scene1 == null)
-                {
-                    scene1 = new DeviceSceneModel()
+                    //更新数据模型
+                    var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
+                    if (device == null) continue;
+                    var scene1 = device.Scenes.FirstOrDefault(f => f.No == scsno);
+                    if (scene1 == null)
                     {
-                        No = scsno,
-                        ColourTemperature = ctt,
-                        IsEnabled = int.Parse(enb),
-                        Brightness=bt
-                    };
-                    device.Scenes.Add(scene1);
-                }
-                else
-                {
-                    scene1.ColourTemperature = ctt;
-                    scene1.IsEnabled = int.Parse(enb);
-                    scene1.Brightness = bt;
+                        scene1 = new DeviceSceneModel()
+                        {
+                            No = scsno,
+                            ColourTemperature = ctt,
+                            IsEnabled = int.Parse(enb),
+                            Brightness=bt
+                        };
+                        device.Scenes.Add(scene1);
+                    }
+                    else
+                    {
+                        scene1.ColourTemperature = ctt;
+                        scene1.IsEnabled = int.Parse(enb);
+                        scene1.Brightness = bt;
+                    }
                 }
             });
         }
