@@ -90,7 +90,7 @@ namespace DaliGatewayConfiguration.Views.Selector
         private void BrightnessVal_TextChanged(object sender, TextChangedEventArgs e)
         {
             var text_box = sender as TextBox;
-            if (!string.IsNullOrEmpty(text_box.Text) && int.TryParse(text_box.Text, out int value))
+            if (int.TryParse(text_box.Text, out int value))
             {
                 text_box.Text = value > 100 ? text_box.Text.Substring(0, 2) : value.ToString();
                 viewModel.BrightnessVal = Math.Round(Double.Parse(text_box.Text), 0);
