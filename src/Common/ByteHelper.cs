@@ -21,6 +21,6 @@ public class ByteHelper
     public static bool GetBitValue(byte value, byte bit)
     {
         int i = (value >> bit) & 1;
-        return i == 1 ? true : false;
+        return i == 1;
     }
 }

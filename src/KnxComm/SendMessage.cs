@@ -32,7 +32,7 @@ namespace DaliGatewayConfiguration.KnxComm
         private static readonly object lockObject = new object();
         private static ISendSystemManage sendSystemManage;
 
-        private static int elevol = 10;
+        private static int pollInterval = 10;
         private static int upgradeCount = 0;
 
         public SendMessage()
@@ -85,10 +85,8 @@ namespace DaliGatewayConfiguration.KnxComm
                             GlobalDataViewModel.Instance.SendQueueCount =  GlobalDataModel.SendQueue.Count;
                             lock (lockObject)
                             {
-                                KnxMessageModel<string> msg = new KnxMessageModel<string>();
-                                GlobalDataModel.SendQueue.TryDequeue(out msg);
+                                GlobalDataModel.SendQueue.TryDequeue(out KnxMessageModel<string> msg);
                                 sendMessage?.KnxSendRead(msg);
-                                msg = null;
                             }
                         }
                         else
@@ -104,7 +102,8 @@ namespace DaliGatewayConfiguration.KnxComm
                             if (!GlobalDataModel.IsUpgrade)
                             {
                                 // 队列为空 &&  Ets连接正常
-                                if (DateTime.Now.Second % elevol == 0 && connectionManagement?.IsConnected== true)
+                                if (DateTime.Now.Second % pollInterval == 0 && connectionManagement?.IsConnected== true)
+
                                 {
                                     var chval = GlobalDataViewModel.Instance.ChannelValue?.ToString() ?? "0";
                                 }
@@ -178,8 +177,8 @@ namespace DaliGatewayConfiguration.KnxComm
 
                     knxBytes[0] = (byte)msg.SessionId;
                     byte controlByte = 0;
-                    controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 1, b == 0 ? true : false);
-                    controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 2, (b + 1 == num) ? true : false);
+                    controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 1, b == 0);
+                    controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 2, b + 1 == num);
                     controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 3, true);
                     controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 4, true);
                     knxBytes[1] = controlByte;
@@ -188,12 +187,11 @@ namespace DaliGatewayConfiguration.KnxComm
 
                     allStatus.Add(source);
                     allStatus.AddRange(sendBytes);
-                    byte b6 = sendBytes[0];
+                    byte statusByte = sendBytes[0];
 
-                    recFlag = ByteHelper.GetBitValue(b6, 1);
+                    recFlag = ByteHelper.GetBitValue(statusByte, 1);
                     byte[] msgs = new byte[sendBytes.Length - 1];
                     Array.Copy(sendBytes, 1, msgs, 0, msgs.Length);
-                    string cccc = Encoding.ASCII.GetString(msgs);
 
                     allBytes.AddRange(msgs);
 
@@ -239,18 +237,17 @@ namespace DaliGatewayConfiguration.KnxComm
 
                     allStatus.Add(source);
                     allStatus.AddRange(sendBytes);
-                    byte b6 = sendBytes[0];
-                    hasMore = ByteHelper.GetBitValue(b6, 2);
+                    byte statusByte = sendBytes[0];
+                    hasMore = ByteHelper.GetBitValue(statusByte, 2);
                     if (hasMore)
                     {
                         //记录最后一次从设备接收到心跳包的时间戳
                         msg.SendTimeStamp = DateTime.Now.Ticks;
-                        recFlag = ByteHelper.GetBitValue(b6, 1);
+                        recFlag = ByteHelper.GetBitValue(statusByte, 1);
                     }
 
                     byte[] msgs = new byte[sendBytes.Length - 1];
                     Array.Copy(sendBytes, 1, msgs, 0, msgs.Length);
-                    var cc = Encoding.ASCII.GetString(msgs);
 
                     allBytes.AddRange(msgs);
                     if (source == knxBytes[0] && recFlag)
@@ -272,7 +269,7 @@ namespace DaliGatewayConfiguration.KnxComm
                     if (isTimeout)
                     {
                         LogUtil.Info($"【接收<=>超时{msg.SessionId}】超时时间: {msg.TimeOut}秒");
-                        if (msg.Data.Contains("cmd=3;fun=1"))
+                        if (msg.Data.Contains($"cmd={(int)CmdEnum.System};fun={(int)SystemManageFunEnum.StopOperate}"))
                         {
                             GlobalDataModel.StopCode = false;
                         }        
@@ -290,9 +287,8 @@ namespace DaliGatewayConfiguration.KnxComm
                     {
                         continue;
                     }
-                    var lastIem = item + "*";
-                    byte sid = byte.Parse($"{msg.SessionId}");
-                    LogUtil.Info($"【数据<<<接收{msg.SessionId}】{lastIem}");
+                    var lastItem = item + "*";
+                    LogUtil.Info($"【数据<<<接收{msg.SessionId}】{lastItem}");
                     var ckmsg = new KnxMessageModel<byte[]>()
                     {
                         SessionId = msg.SessionId,
@@ -300,7 +296,7 @@ namespace DaliGatewayConfiguration.KnxComm
                         Fun = msg.Fun,
                         UniqueId = msg.UniqueId,
                         Status = KnxSendStatusEnum.Complete,
-                        Data = Encoding.ASCII.GetBytes(lastIem),
+                        Data = Encoding.ASCII.GetBytes(lastItem),
                         Type = KnxCommTypeEnum.Receive,
                     };
                     GlobalDataModel.RecQueue.Enqueue(ckmsg);
@@ -358,7 +354,7 @@ namespace DaliGatewayConfiguration.KnxComm
                 knxBytes[1] = controlByte;
 
                 var readBytes = new byte[knxConnectLen];
-                byte source = connectionManagement.DeviceManagement.ReadFunctionProperty(0x0B, 0xD0, knxBytes, ref readBytes);
+                connectionManagement.DeviceManagement.ReadFunctionProperty(0x0B, 0xD0, knxBytes, ref readBytes);
 
                 if (readBytes.Length > 1)
                 {
@@ -393,7 +389,7 @@ namespace DaliGatewayConfiguration.KnxComm
                 LogUtil.Info($"【升级分包】totalLen={totalLen}  blockNum={blockNum} ");
                 for (int i = 0; i < blockNum; i++)
                 {
-                    long dataLen = 512;
+                    long dataLen = blockSize;
                     byte[] chunkBytes;
                     // 处理最后一个分片可能不足512字节的情况 (mcu->knx )
 
@@ -412,7 +408,7 @@ namespace DaliGatewayConfiguration.KnxComm
                     // 算去掉sid cntl中文的重复报文长度
                     int knxDataLen = 250;
                     var sid = GlobalDataModel.GetSessionId;
-                    var msg = $"{sid};cmd={6};fun={4};pst=0;deviceid={deviceId},fn={blockNum},fg=0,fl=,fd=;";
+                    var msg = $"{sid};cmd={(int)CmdEnum.Update};fun={(int)UpgradationManageFunEnum.FirmwareData};pst=0;deviceid={deviceId},fn={blockNum},fg=0,fl=,fd=;";
                     byte[] bytes = Encoding.ASCII.GetBytes(msg);
                     var calculatedLen = knxDataLen - bytes.Length - 2 - 1;
                     if (calculatedLen % 2 != 0)
@@ -424,15 +420,15 @@ namespace DaliGatewayConfiguration.KnxComm
                     {
                         break;
                     }
-                    var receiveMsgs = SendMessage.SendUpgradeSegmentKnx((int)calculatedLen, sid, i, deviceId, chunkBytes);
+                    var receiveMsgs = SendUpgradeSegmentKnx(calculatedLen, sid, i, deviceId, chunkBytes);
                     bool hasACK = false;
                     foreach (var sendMsg in receiveMsgs)
                     {
                         if (sendMsg.Contains("slaveack"))
                         {
                             hasACK = true;
-                            var ocode = ReceiveUpgradeManage.ReceiveUpdateFirmwareAck(sendMsg);
-                            if (ocode != UpgradeAckEnum.SUCCESS)
+                            var ackCode = ReceiveUpgradeManage.ReceiveUpdateFirmwareAck(sendMsg);
+                            if (ackCode != UpgradeAckEnum.SUCCESS)
                             {
                                 break;
                             }
@@ -457,10 +453,6 @@ namespace DaliGatewayConfiguration.KnxComm
             {
                 LogUtil.Error($"【升级异常】{e}");
             }
-            finally
-            {
-             
-            }
         }
 
         public static string ByteArrayToHex(byte[] bytes)
@@ -476,9 +468,9 @@ namespace DaliGatewayConfiguration.KnxComm
 
         ///  发送升级数据段
         /// <param name="dataLen"></param>
-        /// <param name="blickCount"></param>
+        /// <param name="blockNumber"></param>
         /// <returns></returns>
-        private static List<string> SendUpgradeSegmentKnx(int dataLen, int sid, int blickCount, string deviceId, byte[] chunkBytes)
+        private static List<string> SendUpgradeSegmentKnx(int dataLen, int sid, int blockNumber, string deviceId, byte[] chunkBytes)
         {
             var byteStr = ByteArrayToHex(chunkBytes);
 
@@ -500,21 +492,21 @@ namespace DaliGatewayConfiguration.KnxComm
                     flag = DataBlockFlag.End;
                 }
 
-                int dataseLen = dataLen;
+                int segmentLen = dataLen;
                 string firDatas;
                 if (i == sendNum - 1)
                 {
-                    dataseLen = sendBytesLen - (sendNum - 1) * dataLen;
-                    firDatas = byteStr.Substring(i * dataLen, dataseLen);
+                    segmentLen = sendBytesLen - (sendNum - 1) * dataLen;
+                    firDatas = byteStr.Substring(i * dataLen, segmentLen);
                 }
                 else
                 {
-                    firDatas = byteStr.Substring(i * dataLen, dataseLen);
+                    firDatas = byteStr.Substring(i * dataLen, segmentLen);
                 }
 
                 // fl=数据长度  fg=标志位 0:发送 1:最后一包 2: 开始报文
                 var msg =
-                    $"{sid};cmd={6};fun={4};pst=0;deviceid={deviceId},fn={blickCount},fg={(byte)flag},fl={dataseLen},fd={firDatas};";
+                    $"{sid};cmd={(int)CmdEnum.Update};fun={(int)UpgradationManageFunEnum.FirmwareData};pst=0;deviceid={deviceId},fn={blockNumber},fg={(byte)flag},fl={segmentLen},fd={firDatas};";
 
                 // 报文数据校验
                 string result = "#" + msg + Crc8Helper.ComputeChecksum(Encoding.ASCII.GetBytes(msg)) + "*";
@@ -529,13 +521,13 @@ namespace DaliGatewayConfiguration.KnxComm
                 }
                 receiveMsgs.Add(responseMsg);
                 // 记录数据长度
-                upgradeModel.SendCurrentDataLen += dataseLen;
+                upgradeModel.SendCurrentDataLen += segmentLen;
                 upgradeModel.SendCurrentFirmwareDataLen = upgradeModel.SendCurrentDataLen / 2;
                 LogUtil.Info($"【发送>>>升级】{upgradeModel.SendCurrentDataLen} byte ");
             }
 
-            var ss = "data";
-            while (!string.IsNullOrEmpty(ss))
+            var reply = "data";
+            while (!string.IsNullOrEmpty(reply))
             {
                 var knxBytes = new byte[2];
                 knxBytes[0] = (byte)sid;
@@ -551,12 +543,12 @@ namespace DaliGatewayConfiguration.KnxComm
                 knxBytes[1] = controlByte;
 
                 var sendBytes = new byte[knxConnectLen];
-                byte? source = connectionManagement?.DeviceManagement?.ReadFunctionProperty(0x0B, 0xD0, knxBytes, ref sendBytes);
+                connectionManagement?.DeviceManagement?.ReadFunctionProperty(0x0B, 0xD0, knxBytes, ref sendBytes);
 
                 byte[] msgs = new byte[sendBytes.Length - 1];
                 Array.Copy(sendBytes, 1, msgs, 0, msgs.Length);
-                ss = Encoding.ASCII.GetString(msgs).Replace("\0", "");
-                receiveMsgs.Add(ss);
+                reply = Encoding.ASCII.GetString(msgs).Replace("\0", "");
+                receiveMsgs.Add(reply);
             }
 
             return receiveMsgs;
@@ -600,8 +592,7 @@ namespace DaliGatewayConfiguration.KnxComm
                 }
             }
 
-            var extractedValue = Encoding.ASCII.GetString(allReceiveBytes.ToArray()).Replace("\0", "");
-            return extractedValue;
+            return Encoding.ASCII.GetString(allReceiveBytes.ToArray()).Replace("\0", "");
         }
 
         private static byte[] SendMcuData(int knxDataLen, int b, int num, byte[] sendBytes, int sid)
@@ -623,21 +614,20 @@ namespace DaliGatewayConfiguration.KnxComm
             knxBytes[0] = (byte)sid;
             byte controlByte = 0;
             // 表示数据段长度 1：开始数据包,后续还有数据包 0：非开始通信数据包
-            controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 1, b == 0 ? true : false);
+            controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 1, b == 0);
             // 表示通信是否结束标志（通信机:0表示业务未结束有数据发送到KNX,1表示通信已经结束并数据已经发送完毕；
-            controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 2, (b == num - 1) ? true : false);
+            controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 2, b == num - 1);
             // 预留位，可以用于测试MAX-APDU。
             controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 3, true);
             // 表示上位机是否还有数据发送 1：有 0：无
-            controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 4, (b == num - 1) ? false : true);
+            controlByte = ByteHelper.SetBitValueByStartLow(controlByte, 4, b != num - 1);
             knxBytes[1] = controlByte;
 
-            var sendBytes1 = new byte[knxConnectLen];
+            var readBytes = new byte[knxConnectLen];
             LogUtil.Info($"【发送>>>升级{upgradeCount++}】{Encoding.ASCII.GetString(knxBytes)}");
-            byte? source = null;
             try
             {
-                source = connectionManagement?.DeviceManagement?.ReadFunctionProperty(0x0B, 0xD0, knxBytes, ref sendBytes1);
+                connectionManagement?.DeviceManagement?.ReadFunctionProperty(0x0B, 0xD0, knxBytes, ref readBytes);
             }
             catch (Exception e)
             {
@@ -648,8 +638,8 @@ namespace DaliGatewayConfiguration.KnxComm
 
             upgradeModel.UpgradeRepeateCount = 0;
             Thread.Sleep(50);
-            byte[] resultMsgs = new byte[sendBytes1.Length - 1];
-            Array.Copy(sendBytes1, 1, resultMsgs, 0, resultMsgs.Length);
+            byte[] resultMsgs = new byte[readBytes.Length - 1];
+            Array.Copy(readBytes, 1, resultMsgs, 0, resultMsgs.Length);
             return resultMsgs;
         }
 
