@@ -6,8 +6,8 @@ using DaliGatewayConfiguration.Business.UpgradationManage;
 using DaliGatewayConfiguration.Common;
 using DaliGatewayConfiguration.Models.Model;
 using System;
-using System.Linq;
 using System.Text;
+
 using System.Threading.Tasks;
 
 namespace DaliGatewayConfiguration.KnxComm
@@ -76,7 +76,7 @@ namespace DaliGatewayConfiguration.KnxComm
         /// <param name="msg"></param>
         private void ReceiveMessageHandle(KnxMessageModel<byte[]> msg)
         {
-            var str = System.Text.Encoding.ASCII.GetString(msg.Data.ToArray());
+            var str = Encoding.ASCII.GetString(msg.Data);
             str = str.Replace("\0", "");
             if (string.IsNullOrEmpty(str)) return;
             var arr = str.Split(';');

@@ -85,7 +85,7 @@ namespace DaliGatewayConfiguration.Business.GroupManage
             DeviceInfoModel deviceInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
             if (deviceInfo == null) return;
             List<string> list = new List<string>();
-            foreach (string s in grpStr.Split('|').ToList())
+            foreach (string s in grpStr.Split('|'))
             {
                 if (string.IsNullOrEmpty(s))
                 {
