@@ -73,89 +73,89 @@ namespace DaliGatewayConfiguration.Common
         /// <returns>model</returns>
         public static DeviceInfoModel DeviceInfoListChange(DeviceInfoModel model)
         {
-            var yearFirstDayInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == model.Channel && f.No.ToString() == model.DeviceAddress);
-            if (yearFirstDayInfo != null)
+            var cachedInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == model.Channel && f.No.ToString() == model.DeviceAddress);
+            if (cachedInfo != null)
             {
-                yearFirstDayInfo.Channel = model.Channel;
-                yearFirstDayInfo.DeviceAddress = model.DeviceAddress;
-                yearFirstDayInfo.Enable = model.Enable;
-                yearFirstDayInfo.ReadType = model.ReadType;
-                yearFirstDayInfo.DeviceType = model.DeviceType;
-                yearFirstDayInfo.ColourType = model.ColourType;
+                cachedInfo.Channel = model.Channel;
+                cachedInfo.DeviceAddress = model.DeviceAddress;
+                cachedInfo.Enable = model.Enable;
+                cachedInfo.ReadType = model.ReadType;
+                cachedInfo.DeviceType = model.DeviceType;
+                cachedInfo.ColourType = model.ColourType;
                 
-                yearFirstDayInfo.PowerOnBrightness = model.PowerOnBrightness;
-                yearFirstDayInfo.FadeTime = model.FadeTime;
-                yearFirstDayInfo.MaxBrightness = model.MaxBrightness;
-                yearFirstDayInfo.MinBrightness = model.MinBrightness;
-                yearFirstDayInfo.PowerOffBrightness = model.PowerOffBrightness;
-                yearFirstDayInfo.MinPhysicalBrightness = model.MinPhysicalBrightness;
-                yearFirstDayInfo.OpenColour = model.OpenColour;
-                yearFirstDayInfo.OfflineColour = model.OfflineColour;
-                yearFirstDayInfo.OpenColourTemperature = model.OpenColourTemperature;
-                yearFirstDayInfo.OfflineColourTemperature = model.OfflineColourTemperature;
-                yearFirstDayInfo.MaxColourTemperature = model.MaxColourTemperature;
-                yearFirstDayInfo.MinColourTemperature = model.MinColourTemperature;
-                yearFirstDayInfo.MaxPhyColourTemperature = model.MaxPhyColourTemperature;
-                yearFirstDayInfo.MinPhyColourTemperature = model.MinPhyColourTemperature;
-                yearFirstDayInfo.DimmingCurve = model.DimmingCurve;
+                cachedInfo.PowerOnBrightness = model.PowerOnBrightness;
+                cachedInfo.FadeTime = model.FadeTime;
+                cachedInfo.MaxBrightness = model.MaxBrightness;
+                cachedInfo.MinBrightness = model.MinBrightness;
+                cachedInfo.PowerOffBrightness = model.PowerOffBrightness;
+                cachedInfo.MinPhysicalBrightness = model.MinPhysicalBrightness;
+                cachedInfo.OpenColour = model.OpenColour;
+                cachedInfo.OfflineColour = model.OfflineColour;
+                cachedInfo.OpenColourTemperature = model.OpenColourTemperature;
+                cachedInfo.OfflineColourTemperature = model.OfflineColourTemperature;
+                cachedInfo.MaxColourTemperature = model.MaxColourTemperature;
+                cachedInfo.MinColourTemperature = model.MinColourTemperature;
+                cachedInfo.MaxPhyColourTemperature = model.MaxPhyColourTemperature;
+                cachedInfo.MinPhyColourTemperature = model.MinPhyColourTemperature;
+                cachedInfo.DimmingCurve = model.DimmingCurve;
 
-                yearFirstDayInfo.ViewCardStatus();
+                cachedInfo.ViewCardStatus();
 
-                return yearFirstDayInfo;
+                return cachedInfo;
             }
             return model;
         }
 
         public static void ViewModelUpdateCacheModel(DeviceDetailViewModel view,List<string> groups,List<DeviceSceneModel> scenes)
         {
-            var yearFirstDayInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == view.Channel && f.DeviceAddress == view.DeviceAddress);
-            if (yearFirstDayInfo == null)
+            var cachedInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == view.Channel && f.DeviceAddress == view.DeviceAddress);
+            if (cachedInfo == null)
             {
                 return;
             }
-            yearFirstDayInfo.Channel = view.Channel;
-            yearFirstDayInfo.DeviceAddress = view.DeviceAddress;
-            yearFirstDayInfo.DeviceType = view.DeviceType;
-            yearFirstDayInfo.EcgName = view.EcgName;
+            cachedInfo.Channel = view.Channel;
+            cachedInfo.DeviceAddress = view.DeviceAddress;
+            cachedInfo.DeviceType = view.DeviceType;
+            cachedInfo.EcgName = view.EcgName;
 
-            yearFirstDayInfo.PowerOnBrightness = view.PowerOnBrightness;
-            yearFirstDayInfo.PowerOffBrightness = view.PowerOffBrightness;
-            yearFirstDayInfo.FadeTime = view.FadeTime;
-            yearFirstDayInfo.MinPhysicalBrightness = view.MinPhysicalBrightness.Split(' ')[0];
+            cachedInfo.PowerOnBrightness = view.PowerOnBrightness;
+            cachedInfo.PowerOffBrightness = view.PowerOffBrightness;
+            cachedInfo.FadeTime = view.FadeTime;
+            cachedInfo.MinPhysicalBrightness = view.MinPhysicalBrightness.Split(' ')[0];
 
-            yearFirstDayInfo.MaxBrightness = view.MaxBrightness;
-            yearFirstDayInfo.MinBrightness = view.MinBrightness;
-            yearFirstDayInfo.OpenColour = view.OpenColour;
-            yearFirstDayInfo.OfflineColour = view.OfflineColour;
-            yearFirstDayInfo.OpenColourTemperature = view.OpenColourTemperature;
-            yearFirstDayInfo.OfflineColourTemperature = view.OfflineColourTemperature;
-            yearFirstDayInfo.MaxColourTemperature = view.MaxColourTemperature;
-            yearFirstDayInfo.MinColourTemperature = view.MinColourTemperature;
-            yearFirstDayInfo.MaxPhyColourTemperature = view.MaxPhyColourTemperature;
-            yearFirstDayInfo.MinPhyColourTemperature = view.MinPhyColourTemperature;
-            yearFirstDayInfo.DimmingCurve = view.DimmingCurve;
+            cachedInfo.MaxBrightness = view.MaxBrightness;
+            cachedInfo.MinBrightness = view.MinBrightness;
+            cachedInfo.OpenColour = view.OpenColour;
+            cachedInfo.OfflineColour = view.OfflineColour;
+            cachedInfo.OpenColourTemperature = view.OpenColourTemperature;
+            cachedInfo.OfflineColourTemperature = view.OfflineColourTemperature;
+            cachedInfo.MaxColourTemperature = view.MaxColourTemperature;
+            cachedInfo.MinColourTemperature = view.MinColourTemperature;
+            cachedInfo.MaxPhyColourTemperature = view.MaxPhyColourTemperature;
+            cachedInfo.MinPhyColourTemperature = view.MinPhyColourTemperature;
+            cachedInfo.DimmingCurve = view.DimmingCurve;
 
-            yearFirstDayInfo.Groups = groups;
-            yearFirstDayInfo.Scenes = scenes;
+            cachedInfo.Groups = groups;
+            cachedInfo.Scenes = scenes;
 
         }
 
         public static bool IsReceiveAck(string receive) 
         {
-            var s = receive.DataFrameSplit();
-            bool re = false;
-            foreach (var item in s)
+            var frames = receive.DataFrameSplit();
+            bool hasAck = false;
+            foreach (var item in frames)
             {
                 if (item.Contains("ack"))
                 {
-                    var pitem = item.ParameterSplit();
-                    foreach (var obj in pitem)
+                    var parameters = item.ParameterSplit();
+                    foreach (var obj in parameters)
                     {
-                        var st = obj.KeyValueSplit();
-                        switch (st[0])
+                        var keyValue = obj.KeyValueSplit();
+                        switch (keyValue[0])
                         {
                             case "ack":
-                                re = true;
+                                hasAck = true;
                                 break;
                             default:
                                 continue;
@@ -163,23 +163,21 @@ namespace DaliGatewayConfiguration.Common
                     }
                 }
             }
-            return re;
+            return hasAck;
         }
 
         public static ConcurrentBag<DeviceInfoModel> DeviceInfoDeepCopy(ConcurrentBag<DeviceInfoModel> source, ConcurrentBag<DeviceInfoModel> point)
         {
-            var orign = source.FirstOrDefault();
-            var poin = point.FirstOrDefault();
-            if (orign?.Channel != poin?.Channel)
+            var sourceFirst = source.FirstOrDefault();
+            var pointFirst = point.FirstOrDefault();
+            if (sourceFirst?.Channel != pointFirst?.Channel)
             {
                 return point;
             }
             JavaScriptSerializer jss = new JavaScriptSerializer();
             string s = jss.Serialize(source);
             List<DeviceInfoModel> pl = jss.Deserialize<List<DeviceInfoModel>>(s);
-            var i2 = new ConcurrentBag<DeviceInfoModel>(pl);
-            point = new ConcurrentBag<DeviceInfoModel>(i2);
-            return point;
+            return new ConcurrentBag<DeviceInfoModel>(pl);
         }
 
         public static ConcurrentBag<DeviceInfoModel> ChannelDeviceInfo(ConcurrentBag<DeviceInfoModel> source)
@@ -187,12 +185,10 @@ namespace DaliGatewayConfiguration.Common
             JavaScriptSerializer jss = new JavaScriptSerializer();
             string s = jss.Serialize(source);
             List<DeviceInfoModel> pl = jss.Deserialize<List<DeviceInfoModel>>(s);
-            var listdisplay = new ConcurrentBag<DeviceInfoModel>(pl);
-            var i2 = new ConcurrentBag<DeviceInfoModel>(listdisplay);
-            return i2;
+            return new ConcurrentBag<DeviceInfoModel>(pl);
         }
 
-        #region earth
+        #region 地址偏移
         public static string AddressOffset(string adr)
         {
             _ = int.TryParse(adr, out int a);
@@ -209,10 +205,9 @@ namespace DaliGatewayConfiguration.Common
         /// <param name="g"></param>
         /// <param name="b"></param>
         /// <returns></returns>
-        public static string ColourGRB(string r, string g, string b)
+        public static string ColourRGB(string r, string g, string b)
         {
-            string s = "R:" + r + ";G:" + g + ";B:" + b;
-            return s;
+            return "R:" + r + ";G:" + g + ";B:" + b;
         }
         /// <summary>
         /// 通用RBG颜色
@@ -221,10 +216,9 @@ namespace DaliGatewayConfiguration.Common
         /// <param name="g"></param>
         /// <param name="b"></param>
         /// <returns></returns>
-        public static string ColourGRB(int r, int g, int b)
+        public static string ColourRGB(int r, int g, int b)
         {
-            string s = string.Format("R:{0};G:{1};B:{2}", r, g, b);
-            return s;
+            return string.Format("R:{0};G:{1};B:{2}", r, g, b);
         }
 
         public static string ColourParameter(string arr)
@@ -266,10 +260,9 @@ namespace DaliGatewayConfiguration.Common
             return re;
         }
 
-        public static string ColourGRB(ColourModel colour)
+        public static string ColourRGB(ColourModel colour)
         {
-            var s = ColourGRB(colour.ColorR, colour.ColorG, colour.ColorB);
-            return s;
+            return ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
         }
 
         /// <summary>
@@ -344,10 +337,9 @@ namespace DaliGatewayConfiguration.Common
         /// <param name="b"></param>
         /// <param name="w"></param>
         /// <returns></returns>
-        public static string ColourGRBW(string r, string g, string b,string w)
+        public static string ColourRGBW(string r, string g, string b,string w)
         {
-            string s = "R:" + r + ";G:" + g + ";B:" + b + ";W:" + w;
-            return s;
+            return "R:" + r + ";G:" + g + ";B:" + b + ";W:" + w;
         }
         /// <summary>
         /// 通用RBGW颜色
@@ -357,21 +349,18 @@ namespace DaliGatewayConfiguration.Common
         /// <param name="b"></param>
         /// <param name="w"></param>
         /// <returns></returns>
-        public static string ColourGRBW(int r, int g, int b, int w)
+        public static string ColourRGBW(int r, int g, int b, int w)
         {
-            string s = string.Format("R:{0};G:{1};B:{2};W:{3}", r, g, b, w);
-            return s;
+            return string.Format("R:{0};G:{1};B:{2};W:{3}", r, g, b, w);
         }
-        public static string ColourGRBWParameter(int r, int g, int b, int w)
+        public static string ColourRGBWParameter(int r, int g, int b, int w)
         {
-            string s = string.Format("|{0}|{1}|{2}|{3}", r, g, b, w);
-            return s;
+            return string.Format("|{0}|{1}|{2}|{3}", r, g, b, w);
         }
 
-        public static string ColourGRBW(ColourModel colour)
+        public static string ColourRGBW(ColourModel colour)
         {
-            var s = ColourGRBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
-            return s;
+            return ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
         }
 
         /// <summary>
@@ -433,11 +422,12 @@ namespace DaliGatewayConfiguration.Common
         /// <summary>
         /// 根据色温变化颜色值--锁定更新
         /// </summary>
-        /// <param name="kelvin"></param>
-        /// <param name="minValue"></param>
-        /// <param name="maxValue"></param>
+        /// <param name="skelvin"></param>
+        /// <param name="sminValue"></param>
+        /// <param name="smaxValue"></param>
         /// <returns></returns>
-        public static System.Windows.Media.Color CalculateColorFromTemperature(string skelvin, string sminValue, string smaxValue)
+        public static System.Windows.Media.Color CalculateColorFromTemperature(string skelvin
+, string sminValue, string smaxValue)
         {
             if (string.IsNullOrEmpty(skelvin) || string.IsNullOrEmpty(sminValue) || string.IsNullOrEmpty(smaxValue))
             {

@@ -249,11 +249,11 @@ namespace DaliGatewayConfiguration.Views
                 this.viewModel.ColourControlModel = colour;
                 if (int.Parse(this.type) == 2)
                 {
-                    this.viewModel.ColourControl = CommonMethod.ColourGRB(colour.ColorR, colour.ColorG, colour.ColorB);
+                    this.viewModel.ColourControl = CommonMethod.ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
                 }
                 else if (int.Parse(this.type) == 3)
                 {
-                    this.viewModel.ColourControl = CommonMethod.ColourGRBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
+                    this.viewModel.ColourControl = CommonMethod.ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
                 }
                 else if (int.Parse(this.type) == 4)
                 {

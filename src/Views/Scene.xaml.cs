@@ -653,11 +653,11 @@ namespace DaliGatewayConfiguration.Views
                     {
                         if (data.DeviceType == DeviceTypeEnum.RGB)
                         {
-                            data.Colour = CommonMethod.ColourGRB(colour);
+                            data.Colour = CommonMethod.ColourRGB(colour);
                         }
                         else
                         {
-                            data.Colour = CommonMethod.ColourGRBW(colour);
+                            data.Colour = CommonMethod.ColourRGBW(colour);
                         }
                     };
                     win.Content = colorPickerRgb;

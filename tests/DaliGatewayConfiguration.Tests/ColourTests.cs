@@ -52,7 +52,7 @@ namespace DaliGatewayConfiguration.Tests
         [Fact]
         public void CommonMethodBuildsAndReadsColourParameters()
         {
-            Assert.Equal("|1|2|3|4", CommonMethod.ColourParameter(CommonMethod.ColourGRBW(1, 2, 3, 4)));
+            Assert.Equal("|1|2|3|4", CommonMethod.ColourParameter(CommonMethod.ColourRGBW(1, 2, 3, 4)));
             Assert.Equal("R:1;G:2;B:3", CommonMethod.ColourViewString("|1|2|3"));
             Assert.Equal("X:0.3127;Y:0.329", CommonMethod.ColourViewString("|3127|3290"));
             Assert.Equal("X:0.3127;Y:0.329", "|3127|3290".ColourViewFormat());

@@ -190,10 +190,10 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     if (!string.IsNullOrEmpty(scene?.ColourB) && scene?.IsEnabled == 1)
                     {
 
-                        tempe.Text = CommonMethod.ColourGRB(scene?.ColourR, scene?.ColourG, scene?.ColourB);
+                        tempe.Text = CommonMethod.ColourRGB(scene?.ColourR, scene?.ColourG, scene?.ColourB);
                         if (viewModel.ColourType == "3")
                         {
-                            tempe.Text = CommonMethod.ColourGRBW(scene?.ColourR, scene?.ColourG, scene?.ColourB, scene?.ColourW);
+                            tempe.Text = CommonMethod.ColourRGBW(scene?.ColourR, scene?.ColourG, scene?.ColourB, scene?.ColourW);
                         }
                     }
                     wrap.Children.Add(tempe);
@@ -403,7 +403,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             string tempe = "SceneColour" + scsno;
                             var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == tempe);
                             var colourAray = rgb.ArraySplit();
-                            text.Text = CommonMethod.ColourGRB(colourAray[1], colourAray[2], colourAray[3]);
+                            text.Text = CommonMethod.ColourRGB(colourAray[1], colourAray[2], colourAray[3]);
 
                             tempe = "SceneButtonColour" + scsno;
                             var btn = wrapPanel?.Children?.OfType<Button>()?.FirstOrDefault(b => b.Name == tempe);
@@ -417,7 +417,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             string tempe = "SceneColour" + scsno;
                             var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == tempe);
                             var colourAray = rgbw.ArraySplit();
-                            var rgbwText = CommonMethod.ColourGRBW(colourAray[1], colourAray[2], colourAray[3], colourAray[4]);
+                            var rgbwText = CommonMethod.ColourRGBW(colourAray[1], colourAray[2], colourAray[3], colourAray[4]);
                             text.Text = rgbwText;
 
                             tempe = "SceneButtonColour" + scsno;
@@ -479,14 +479,14 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             model.PowerOffBrightness = PowerOffBrightnessComb.SelectedValue?.ToString();
             if (int.Parse(viewModel.ColourType) == 2)
             {
-                model.OpenColour = CommonMethod.ColourGRB(viewModel.OpenColourModel.ColorR, viewModel.OpenColourModel.ColorG, viewModel.OpenColourModel.ColorB);
-                model.OfflineColour = CommonMethod.ColourGRB(viewModel.OffColourModel.ColorR, viewModel.OffColourModel.ColorG, viewModel.OffColourModel.ColorB);
+                model.OpenColour = CommonMethod.ColourRGB(viewModel.OpenColourModel.ColorR, viewModel.OpenColourModel.ColorG, viewModel.OpenColourModel.ColorB);
+                model.OfflineColour = CommonMethod.ColourRGB(viewModel.OffColourModel.ColorR, viewModel.OffColourModel.ColorG, viewModel.OffColourModel.ColorB);
 
             }
             else if (int.Parse(viewModel.ColourType) == 3)
             {
-                model.OpenColour = CommonMethod.ColourGRBW(viewModel.OpenColourModel.ColorR, viewModel.OpenColourModel.ColorG, viewModel.OpenColourModel.ColorB, viewModel.OpenColourModel.ColorW);
-                model.OfflineColour = model.OfflineColour = CommonMethod.ColourGRBW(viewModel.OffColourModel.ColorR, viewModel.OffColourModel.ColorG, viewModel.OffColourModel.ColorB, viewModel.OffColourModel.ColorW);
+                model.OpenColour = CommonMethod.ColourRGBW(viewModel.OpenColourModel.ColorR, viewModel.OpenColourModel.ColorG, viewModel.OpenColourModel.ColorB, viewModel.OpenColourModel.ColorW);
+                model.OfflineColour = model.OfflineColour = CommonMethod.ColourRGBW(viewModel.OffColourModel.ColorR, viewModel.OffColourModel.ColorG, viewModel.OffColourModel.ColorB, viewModel.OffColourModel.ColorW);
 
             }
             model.FadeTime = FadeTimeComb.SelectedIndex.ToString();
@@ -597,11 +597,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     viewModel.ColourControlModel = colour;
                     if (int.Parse(viewModel.ColourType) == 2)
                     {
-                        viewModel.ColourControl = CommonMethod.ColourGRB(colour.ColorR, colour.ColorG, colour.ColorB);
+                        viewModel.ColourControl = CommonMethod.ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
                     }
                     else if (int.Parse(viewModel.ColourType) == 3)
                     {
-                        viewModel.ColourControl = CommonMethod.ColourGRBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
+                        viewModel.ColourControl = CommonMethod.ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
                     }
                 };
             GetColor(func, viewModel.ColourControlModel);
@@ -614,11 +614,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     viewModel.OpenColourModel = colour;
                     if (int.Parse(viewModel.ColourType) == 2)
                     {
-                        viewModel.OpenColour = CommonMethod.ColourGRB(colour.ColorR, colour.ColorG, colour.ColorB);
+                        viewModel.OpenColour = CommonMethod.ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
                     }
                     else if (int.Parse(viewModel.ColourType) == 3)
                     {
-                        viewModel.OpenColour = CommonMethod.ColourGRBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
+                        viewModel.OpenColour = CommonMethod.ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
                     }
                 };
             GetColor(func, viewModel.OpenColourModel);
@@ -631,11 +631,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     viewModel.OffColourModel = colour;
                     if (int.Parse(viewModel.ColourType) == 2)
                     {
-                        viewModel.OfflineColour = CommonMethod.ColourGRB(colour.ColorR, colour.ColorG, colour.ColorB);
+                        viewModel.OfflineColour = CommonMethod.ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
                     }
                     else if (int.Parse(viewModel.ColourType) == 3)
                     {
-                        viewModel.OfflineColour = CommonMethod.ColourGRBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
+                        viewModel.OfflineColour = CommonMethod.ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
                     }
                 };
             GetColor(func, viewModel.OffColourModel);
@@ -659,11 +659,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     {
                         if (int.Parse(viewModel.ColourType) == 2)
                         {
-                            text.Text = CommonMethod.ColourGRB(colour.ColorR, colour.ColorG, colour.ColorB);
+                            text.Text = CommonMethod.ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
                         }
                         else if (int.Parse(viewModel.ColourType) == 3)
                         {
-                            text.Text = CommonMethod.ColourGRBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
+                            text.Text = CommonMethod.ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
                         }
                     }
                     color.A = (byte)colour.ColorA;
