@@ -46,17 +46,17 @@ namespace DaliGatewayConfiguration.Views.Selector
 
         private void SendBtn_Click(object sender, RoutedEventArgs e)
         {
-            var list = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
+            var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
 
-            list.CurrentBrightness = viewModel.BrightnessVal.ToString();
+            device.CurrentBrightness = viewModel.BrightnessVal.ToString();
 
             sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), "bt", $"{viewModel.BrightnessVal}");
         }
 
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            var val = e.NewValue;
-            viewModel.BrightnessVal = Math.Round(val, 0);
+            viewModel.BrightnessVal = Math.Round(e.NewValue, 0);
+
             if (brightnessChanged!=null)
             {
                 brightnessChanged(viewModel.BrightnessVal.ToString());
@@ -89,11 +89,11 @@ namespace DaliGatewayConfiguration.Views.Selector
 
         private void BrightnessVal_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var text_box = sender as TextBox;
-            if (int.TryParse(text_box.Text, out int value))
+            var textBox = sender as TextBox;
+            if (int.TryParse(textBox.Text, out int value))
             {
-                text_box.Text = value > 100 ? text_box.Text.Substring(0, 2) : value.ToString();
-                viewModel.BrightnessVal = Math.Round(Double.Parse(text_box.Text), 0);
+                textBox.Text = value > 100 ? textBox.Text.Substring(0, 2) : value.ToString();
+                viewModel.BrightnessVal = Math.Round(Double.Parse(textBox.Text), 0);
                 BrightnessSlider.Value = viewModel.BrightnessVal;
                 if (brightnessChanged != null)
                 {

@@ -45,7 +45,7 @@ namespace DaliGatewayConfiguration.Views.Selector
             colourView = new ColourModel();
             this.model = model;
             sendDeviceManage = new SendDeviceManage();
-            Loaded += ColorPickerRgbl_Loaded;
+            Loaded += ColorPickerRgb_Loaded;
             InitializeComponent();
             chl = model.Chl;
             adr = model.Adr;
@@ -63,7 +63,7 @@ namespace DaliGatewayConfiguration.Views.Selector
             this.DataContext = colourView;
         }
 
-        private void ColorPickerRgbl_Loaded(object sender, RoutedEventArgs e)
+        private void ColorPickerRgb_Loaded(object sender, RoutedEventArgs e)
         {
             this.Dispatcher.InvokeAsync(() =>
             {
@@ -92,12 +92,10 @@ namespace DaliGatewayConfiguration.Views.Selector
                     CurrentColour.Background = rgbColor.SolidColorBrush;
 
                     //位置重置
-                    var Hsp = rgbColor.HsbaColor.S;//饱和度
-                    var Bsp = rgbColor.HsbaColor.B;//亮度
-                    var xt = (1 - Bsp) * thumbBlock.ActualHeight - thumbBlock.Yoffset;
-                    var lt = Hsp * thumbBlock.ActualWidth - thumbBlock.Xoffset;
-                    thumbBlock.Top = xt;
-                    thumbBlock.Left = lt;
+                    var saturation = rgbColor.HsbaColor.S;//饱和度
+                    var brightness = rgbColor.HsbaColor.B;//亮度
+                    thumbBlock.Top = (1 - brightness) * thumbBlock.ActualHeight - thumbBlock.Yoffset;
+                    thumbBlock.Left = saturation * thumbBlock.ActualWidth - thumbBlock.Xoffset;
 
                 }
                 DelegateValueChanged();
@@ -106,7 +104,7 @@ namespace DaliGatewayConfiguration.Views.Selector
 
         private void thumbBar_ValueChanged(double xpercent, double ypercent)
         {
-            H = H = 360.0 * ypercent;
+            H = 360.0 * ypercent;
             var hsbaColor = new HsbaColor(H, 1, 1, 1);
             viewSelectColor.Fill = hsbaColor.SolidColorBrush;
 
@@ -291,10 +289,10 @@ namespace DaliGatewayConfiguration.Views.Selector
             TextG.Text = rgbColor.G.ToString();
             TextB.Text = rgbColor.B.ToString();
             TextW.Text = W.ToString();
-            rgbColor.W = int.Parse(W.ToString());
+            rgbColor.W = W;
             TextHex.Text = rgbColor.ColourHexString(deviceType);
-            #region MyRegion
-            ColourModel value = new Models.Model.ColourModel();
+            #region 回传颜色
+            ColourModel value = new ColourModel();
 
             value.ColorR = rgbColor.R;
             value.ColorG = rgbColor.G;
@@ -313,18 +311,19 @@ namespace DaliGatewayConfiguration.Views.Selector
 
         private void SendBtn_Click(object sender, RoutedEventArgs e)
         {
-            var list = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
+            var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
             string state = "rgb";
             if (deviceType == DeviceTypeEnum.RGB)
             {
-                list.CurrentColour = $"|{TextR.Text}|{TextG.Text}|{TextB.Text}";
+                device.CurrentColour = $"|{TextR.Text}|{TextG.Text}|{TextB.Text}";
             }
             else
             {
-                list.CurrentColour = $"|{TextR.Text}|{TextG.Text}|{TextB.Text}|{TextW.Text}";
+                device.CurrentColour = $"|{TextR.Text}|{TextG.Text}|{TextB.Text}|{TextW.Text}";
                 state = "rgbw";
             }
-            sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), state, list.CurrentColour);
+            sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), state, device.CurrentColour);
+
         }
     }
 }

@@ -81,9 +81,9 @@ namespace DaliGatewayConfiguration.Views.Selector
 
         private void SendBtn_Click(object sender, RoutedEventArgs e)
         {
-            var list = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
-            list.CurrentColour = string.Format("|{0}|{1}", (int)(colourView.ColorX * DcaConfiguration.XyConvertValue), (int)(colourView.ColorY * DcaConfiguration.XyConvertValue));
-            sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), "xy", list.CurrentColour);
+            var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
+            device.CurrentColour = string.Format("|{0}|{1}", (int)(colourView.ColorX * DcaConfiguration.XyConvertValue), (int)(colourView.ColorY * DcaConfiguration.XyConvertValue));
+            sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), "xy", device.CurrentColour);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace DaliGatewayConfiguration.Views.Selector
 
         private void SendBtn_Click(object sender, RoutedEventArgs e)
         {
-            var list = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
+            var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chl && f.DeviceAddress == adr);
 
-            list.CurrentColourTemperature = TemperatureVal.Text;
+            device.CurrentColourTemperature = TemperatureVal.Text;
 
             sendDeviceManage.DeviceControl(chl, adr, ((int)deviceType).ToString(), "ct", TemperatureVal.Text);
         }
