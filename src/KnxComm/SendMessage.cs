@@ -105,7 +105,7 @@ namespace DaliGatewayConfiguration.KnxComm
                                 if (DateTime.Now.Second % pollInterval == 0 && connectionManagement?.IsConnected== true)
 
                                 {
-                                    var chval = GlobalDataViewModel.Instance.ChannelValue?.ToString() ?? "0";
+                                    var chval = GlobalDataViewModel.Instance.ChannelValue ?? "0";
                                 }
                                 else
                                 {

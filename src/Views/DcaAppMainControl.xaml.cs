@@ -52,7 +52,8 @@ namespace DaliGatewayConfiguration.Views
                 sceneFrame.Navigate(scene);
                 diagnosis = new Diagnosis();
                 diagnosisFrame.Navigate(diagnosis);
-                upgradeFrame.Navigate(new Views.Upgrade());
+                upgradeFrame.Navigate(new Upgrade());
+
                 bottomStatusControl.Content = new BottomStatusControl();
             }
             catch (Exception ex)
@@ -193,7 +194,7 @@ namespace DaliGatewayConfiguration.Views
                 ChannelComb.ItemsSource = ds.ToList();
                 ChannelComb.SelectedValue = ChannelComb.SelectedValue == null ? 0 : ChannelComb.SelectedValue;
                 GlobalDataViewModel.Instance.ChannelValue = ChannelComb.SelectedValue?.ToString();
-                var channelValue = GlobalDataViewModel.Instance.ChannelValue?.ToString() ?? "0";
+                var channelValue = GlobalDataViewModel.Instance.ChannelValue ?? "0";
                 this.sendSystemManage.CurrentVoltag(channelValue);
                 sendDeviceManage.EtsDataBaseStatus();
             });
@@ -211,9 +212,8 @@ namespace DaliGatewayConfiguration.Views
                 //序列化设备列表        
                 string jsonStr = js.Serialize(GlobalDataModel.DeviceInfoList);
                 //从序列化后的字符串反序列化成对象       
-                var DeviceInfoModelList = js.Deserialize<List<DeviceInfoModel>>(jsonStr);
-                var DeviceInfoModelBags = new System.Collections.Concurrent.ConcurrentBag<DeviceInfoModel>(DeviceInfoModelList);
-                GlobalDataModel.ChannelADeviceInfoList = new System.Collections.Concurrent.ConcurrentBag<DeviceInfoModel>(DeviceInfoModelBags);
+                var channelDeviceInfos = js.Deserialize<List<DeviceInfoModel>>(jsonStr);
+                GlobalDataModel.ChannelADeviceInfoList = new System.Collections.Concurrent.ConcurrentBag<DeviceInfoModel>(channelDeviceInfos);
             }
             if (GlobalDataViewModel.Instance.ChannelValue == "1")
             {
@@ -221,9 +221,8 @@ namespace DaliGatewayConfiguration.Views
                 //序列化设备列表        
                 string jsonStr = js.Serialize(GlobalDataModel.DeviceInfoList);
                 //从序列化后的字符串反序列化成对象       
-                var DeviceInfoModelList = js.Deserialize<List<DeviceInfoModel>>(jsonStr);
-                var DeviceInfoModelBags = new System.Collections.Concurrent.ConcurrentBag<DeviceInfoModel>(DeviceInfoModelList);
-                GlobalDataModel.ChannelBDeviceInfoList = new System.Collections.Concurrent.ConcurrentBag<DeviceInfoModel>(DeviceInfoModelBags);
+                var channelDeviceInfos = js.Deserialize<List<DeviceInfoModel>>(jsonStr);
+                GlobalDataModel.ChannelBDeviceInfoList = new System.Collections.Concurrent.ConcurrentBag<DeviceInfoModel>(channelDeviceInfos);
             }
             var cmbSelect = sender as ComboBox;
             GlobalDataViewModel.Instance.ChannelValue = cmbSelect.SelectedValue?.ToString();

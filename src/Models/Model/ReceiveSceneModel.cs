@@ -20,7 +20,7 @@ namespace DaliGatewayConfiguration.Models.Model
 
 		public string Colour { get; set; }
 
-		public string fateTime { get; set; }
+		public string FadeTime { get; set; }
 
 		public ReceiveSceneModel()
 		{

@@ -283,7 +283,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 var panel = this.ScenarioCnfigGrid.Children;
-                string[] senceslist = scenes.Split('*');
+                string[] sceneFrames = scenes.Split('*');
                 string scsno = "";
                 string chal = "";
                 string adr = "";
@@ -291,7 +291,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 string cft = "";
                 string btn = "";
 
-                foreach (string s in senceslist)
+                foreach (string s in sceneFrames)
                 {
                     if (string.IsNullOrEmpty(s)) continue;
                     string[] values = s.Split(';');
@@ -316,8 +316,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                                     WrapPanel wrapPanel = panel.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                                     string check = "SceneCheckBox" + scsno;
                                     CheckBox checkbox = wrapPanel?.Children?.OfType<CheckBox>().FirstOrDefault(b => b.Name == check);
-                                    checkbox.IsChecked = int.Parse(arr[1].ToString()) == 1;
-                                    enb = arr[1].ToString();
+                                    checkbox.IsChecked = int.Parse(arr[1]) == 1;
+                                    enb = arr[1];
                                     break;
                                 case "adr":
                                     adr = arr[1];
@@ -543,9 +543,9 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
 
         private void SetDimmingCurve_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            var dimingCurve = this.DimmingCurveComb.SelectedIndex;
-            viewModel.DimmingCurve = dimingCurve;
-            sendDeviceManage.SetDimmingCurve(chl, adr, viewModel.DeviceType, string.Format("{0}", dimingCurve));
+            var dimmingCurve = this.DimmingCurveComb.SelectedIndex;
+            viewModel.DimmingCurve = dimmingCurve;
+            sendDeviceManage.SetDimmingCurve(chl, adr, viewModel.DeviceType, string.Format("{0}", dimmingCurve));
         }
         #endregion
 

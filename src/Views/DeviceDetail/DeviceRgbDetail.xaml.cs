@@ -329,7 +329,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             {
                 // 解析数据
                 var wrapGroups = ScenarioCnfigGrid.Children;
-                string[] singleSces = scenes.Split('*');
+                string[] sceneFrames = scenes.Split('*');
                 string scsno = "";
                 string chal = "";
                 string adr = "";
@@ -338,7 +338,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 string rgbw = "";
                 string brightness = "";
                 string enb = "";
-                foreach (var sce in singleSces)
+                foreach (var sce in sceneFrames)
                 {
                     if (string.IsNullOrEmpty(sce)) continue;
                     var sets = sce.Split(';');
@@ -380,8 +380,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                                         var wrapPanel = wrapGroups.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                                         string check = "SceneCheckBox" + scsno;
                                         var checkBox = wrapPanel?.Children?.OfType<CheckBox>()?.FirstOrDefault(b => b.Name == check);
-                                        checkBox.IsChecked = int.Parse(data[1].ToString()) == 1;
-                                        enb = data[1].ToString();
+                                        checkBox.IsChecked = int.Parse(data[1]) == 1;
+                                        enb = data[1];
                                         break;
                                     }
                             }
@@ -402,8 +402,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             var wrapPanel = wrapGroups.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                             string tempe = "SceneColour" + scsno;
                             var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == tempe);
-                            var colourAray = rgb.ArraySplit();
-                            text.Text = CommonMethod.ColourRGB(colourAray[1], colourAray[2], colourAray[3]);
+                            var colourArray = rgb.ArraySplit();
+                            text.Text = CommonMethod.ColourRGB(colourArray[1], colourArray[2], colourArray[3]);
 
                             tempe = "SceneButtonColour" + scsno;
                             var btn = wrapPanel?.Children?.OfType<Button>()?.FirstOrDefault(b => b.Name == tempe);
@@ -416,8 +416,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             var wrapPanel = wrapGroups.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                             string tempe = "SceneColour" + scsno;
                             var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == tempe);
-                            var colourAray = rgbw.ArraySplit();
-                            var rgbwText = CommonMethod.ColourRGBW(colourAray[1], colourAray[2], colourAray[3], colourAray[4]);
+                            var colourArray = rgbw.ArraySplit();
+                            var rgbwText = CommonMethod.ColourRGBW(colourArray[1], colourArray[2], colourArray[3], colourArray[4]);
                             text.Text = rgbwText;
 
                             tempe = "SceneButtonColour" + scsno;

@@ -314,8 +314,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                                     var wrap = array.OfType<WrapPanel>().FirstOrDefault(b=>b.Name== wrapNo);
                                     var check = "SceneCheckBox" + scsno;
                                     var checkBox = wrap?.Children?.OfType<CheckBox>().FirstOrDefault(b => b.Name == check);
-                                    checkBox.IsChecked = int.Parse(arrIndex[1].ToString()) == 1 ? true : false;//启用
-                                    enb = arrIndex[1].ToString();
+                                    checkBox.IsChecked = int.Parse(arrIndex[1]) == 1;//启用
+                                    enb = arrIndex[1];
                                     break;
                                 case "chal":
                                     chal = arrIndex[1];
@@ -344,14 +344,14 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             comboBox.SelectedIndex = int.Parse(bt);
                         }
                         var tempe = "SceneColorTempeValue" + scsno;
-                        var textBock = wrapPanel?.Children?.OfType<TextBlock>().FirstOrDefault(b => b.Name == tempe);
-                        textBock.Text = "0K";
+                        var textBlock = wrapPanel?.Children?.OfType<TextBlock>().FirstOrDefault(b => b.Name == tempe);
+                        textBlock.Text = "0K";
                         tempe = "SceneColorTempeColour" + scsno;
                         var buttonColor = wrapPanel?.Children?.OfType<Button>().FirstOrDefault(b => b.Name == tempe);
                         buttonColor.Background = new SolidColorBrush(Color.FromRgb(221, 221, 221));
                         if (!string.IsNullOrEmpty(ctt) && enb == "1")
                         {
-                            textBock.Text = ctt + "K";
+                            textBlock.Text = ctt + "K";
                             buttonColor.Background = new SolidColorBrush(CommonMethod.CalculateColorFromTemperature(ctt, viewModel.MinColourTemperature, viewModel.MaxColourTemperature));
 
                         }
@@ -603,7 +603,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         //场景-色温点击更新
         private void ColorTempeButton_Click(object sender, RoutedEventArgs e)
         {
-            var tmpe = 0;
+            var temperature = 0;
             Button button = (Button)sender;
             string tag = button.Tag.ToString();
             WrapPanel rowPanel = button.Parent as WrapPanel;
@@ -611,12 +611,12 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             {
                 foreach (UIElement element in rowPanel.Children)
                 {
-                    if (element is TextBlock textBock)
+                    if (element is TextBlock textBlock)
                     {
-                        if (textBock.Name == "SceneColorTempeValue" + tag)
+                        if (textBlock.Name == "SceneColorTempeValue" + tag)
                         {
-                            textBock.Text = v + "K" ;
-                            tmpe= int.Parse(v);
+                            textBlock.Text = v + "K" ;
+                            temperature = int.Parse(v);
                         }
                     }
                     else if (element is Button btn)
@@ -630,18 +630,17 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             };
             foreach (UIElement element in rowPanel.Children)
             {
-                if (element is TextBlock textBock)
+                if (element is TextBlock textBlock)
                 {
-                    if (textBock.Name == "SceneColorTempeValue" + tag)
+                    if (textBlock.Name == "SceneColorTempeValue" + tag)
                     {
-                        int.TryParse(textBock.Text.Split('K')[0], out tmpe);
+                        int.TryParse(textBlock.Text.Split('K')[0], out temperature);
                     }
                 }
             }
-            tmpe = tmpe == 0 ? 0 : tmpe;
             var min = string.IsNullOrEmpty(viewModel.MinColourTemperature) ? DcaConfiguration.MinColourTemperatureValue : int.Parse(viewModel.MinColourTemperature);
             var max = string.IsNullOrEmpty(viewModel.MaxColourTemperature) ? DcaConfiguration.MaxColourTemperatureValue : int.Parse(viewModel.MaxColourTemperature);
-            GetColourTemperature(func, tmpe, min, max);
+            GetColourTemperature(func, temperature, min, max);
         }
 
 

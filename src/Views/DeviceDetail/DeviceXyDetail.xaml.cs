@@ -352,8 +352,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                                         var wrap = children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrapNo);
                                         var check = "SceneCheckBox" + scsno;
                                         var checkbox = wrap?.Children?.OfType<CheckBox>()?.FirstOrDefault(b => b.Name == check);
-                                        checkbox.IsChecked = int.Parse(kv[1].ToString()) == 1;
-                                        enb = kv[1].ToString();
+                                        checkbox.IsChecked = int.Parse(kv[1]) == 1;
+                                        enb = kv[1];
                                         break;
                                     }
                                 case "xy":
