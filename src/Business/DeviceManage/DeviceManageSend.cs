@@ -131,7 +131,6 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                 DeviceAddressAllot(chal, nadr, oadr);
                 model = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.No.ToString() == oadr);
 
-                var tempModel = model.Clone();
                 model.DeviceAddress = "";
                 model.DeviceType = "";
                 model.ColourType = DeviceTypeEnum.Nothing;
@@ -161,7 +160,6 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
         {
             if (string.IsNullOrEmpty(model.DeviceAddress)) return;
             int sid = GlobalDataModel.GetSessionId;
-            int ColourType = (int)model.ColourType;
             string powerOnColor = CommonMethod.ColourParameter(model.OpenColour);
             string powerOffColor = CommonMethod.ColourParameter(model.OfflineColour);
             string prop = $"chal={model.Channel},adr={model.DeviceAddress},no={model.EcgAddress},enb={model.Enable},type={model.DeviceType},cty={EnumExtensions.IntToString(model.ColourType)},bt={model.PowerOnBrightness},gt={model.FadeTime},maxbt={model.MaxBrightness},minbt={model.MinBrightness},ofbt={model.PowerOffBrightness},mpbt={model.MinPhysicalBrightness},opc={powerOnColor},ofc={powerOffColor},opct={model.OpenColourTemperature},ofct={model.OfflineColourTemperature},maxct={model.MaxColourTemperature},minct={model.MinColourTemperature},maxpct={model.MaxPhyColourTemperature},minpct={model.MinPhyColourTemperature},cur={model.DimmingCurve}";
@@ -180,22 +178,23 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
             foreach (var item in model.Scenes)
             {
                 prop = $"scsno={item.No},chal={model.Channel},nub={model.EcgAddress},adr={model.DeviceAddress},type={model.DeviceType},cty={EnumExtensions.IntToString(model.ColourType)},enb={item.IsEnabled},bt={item.Brightness}";
-                switch (ColourType)
+                switch (model.ColourType)
                 {
-                    case 0:
+                    case DeviceTypeEnum.LAM:
                         break;
-                    case 1:
+                    case DeviceTypeEnum.CTEM:
                         prop += ",ct=" + item.ColourTemperature;
                         break;
-                    case 2:
+                    case DeviceTypeEnum.RGB:
                         prop += ",rgb=|" + item.ColourR + "|" + item.ColourG + "|" + item.ColourB;
                         break;
-                    case 3:
-                    case 5:
-                    case 6:
+                    case DeviceTypeEnum.RGBW:
+                    case DeviceTypeEnum.RGBWA:
+                    case DeviceTypeEnum.RGBWAF:
                         prop += ",rgbw=|" + item.ColourR + "|" + item.ColourG + "|" + item.ColourB + "|" + item.ColourW;
                         break;
-                    case 4:
+                    case DeviceTypeEnum.XY:
+
                         if (string.IsNullOrEmpty(item.ColourX) || string.IsNullOrEmpty(item.ColourY))
                         {
                             prop += ",xy=||";

@@ -14,7 +14,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
 {
     public class ReceiveDeviceManage : IReceiveDeviceManage
     {
-        #region Definelegates
+        #region Delegates
 
         public delegate void DelegateDeviceDiagnosis(string value);
 
@@ -214,8 +214,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                                 deviceInfo.MinPhyColourTemperature = array[1];
                                 break;
                             case "cur":
-                                int value = -1;
-                                int.TryParse(array[1], out value);
+                                int.TryParse(array[1], out int value);
                                 deviceInfo.DimmingCurve = value;
                                 break;
                         }
@@ -298,7 +297,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
         }
 
         /// <summary>
-        /// ETC数据库-接收ETC数据库连接请求响应（解析接收的数据）
+        /// ETS数据库-接收ETC数据库连接请求响应（解析接收的数据）
         /// </summary>
         public void ReceiveEtsDataBaseStatus(string receive)
         {
@@ -321,7 +320,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
         }
 
         /// <summary>
-        /// ETC数据库-接收ECG类型信息（解析接收的数据）  CH17类型
+        /// ETS数据库-接收ECG类型信息（解析接收的数据）  CH17类型
         /// </summary>
         public void ReceiveEtsDatabaseEcgType(string receive)
         {
@@ -372,7 +371,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
         }
 
         /// <summary>
-        /// ETC数据库-接收Group类型信息（解析接收的数据） CH27类型
+        /// ETS数据库-接收Group类型信息（解析接收的数据） CH27类型
         /// </summary>
         public void ReceiveEtsDatabaseGroupType(string receive)
         {
@@ -475,7 +474,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
             // 处理 ECG 地址冲突
             if (!string.IsNullOrEmpty(strEcg))
             {
-                foreach (string str in strEcg.Split('|').ToList())
+                foreach (string str in strEcg.Split('|'))
                 {
                     if (string.IsNullOrEmpty(str))
                         continue;
@@ -601,13 +600,13 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
 
             if (!string.IsNullOrEmpty(nos))
             {
-                string[] enbs = SplitHelper.ArraySplit(nos);
+                string[] ecgNos = SplitHelper.ArraySplit(nos);
                 for (int i = 0; i < DcaConfiguration.EcgNumber; i++)
                 {
-                    string no = enbs[i + 1];
-                    var model = (GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.No == i));
+                    string no = ecgNos[i + 1];
+                    var model = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.No == i);
                     var ecgModel = GlobalDataModel.EtsEcgList.FirstOrDefault(f =>
-                        f.Channel == chal && f.Ecg == no.ToString());
+                        f.Channel == chal && f.Ecg == no);
                     if (model != null && ecgModel != null)
                     {
                         model.EcgAddress = no;
@@ -657,7 +656,8 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                 var model = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.EcgAddress == (i-1).ToString());
                 if (model != null && i < flgs.Length)
                 {
-                    model.IsEcgOpenDcaConfig = flgs[i] == "1"? true:false; // 服务端处理地址时，是0基
+                    model.IsEcgOpenDcaConfig = flgs[i] == "1"; // 服务端处理地址时，是0基
+
                 }
             }
             
