@@ -2,7 +2,7 @@ using System;
 
 namespace DaliGatewayConfiguration.Common
 {
-    public static class AttributeExtensions
+    public static class ColourModelViewExtensions
     {
         public static string ColourViewFormat(this string colour)
         {

@@ -60,17 +60,17 @@ namespace DaliGatewayConfiguration.Business.GroupManage
                 string[] paraArray = da.Split(',');
                 foreach (string pa in paraArray)
                 {
-                    string[] marr = pa.Split('=');
-                    switch (marr[0])
+                    string[] keyValue = pa.Split('=');
+                    switch (keyValue[0])
                     {
                         case "grps":
-                            grpStr = marr[1];
+                            grpStr = keyValue[1];
                             break;
                         case "chal":
-                            chal = marr[1];
+                            chal = keyValue[1];
                             break;
                         case "adr":
-                            adr = marr[1];
+                            adr = keyValue[1];
                             break;
                         default:
                             break;

@@ -81,45 +81,45 @@ namespace DaliGatewayConfiguration.Business.SceneManage
 
                 foreach (string pa in paraArray)
                 {
-                    string[] marr = SplitHelper.KeyValueSplit(pa);
-                    switch (marr[0])
+                    string[] keyValue = SplitHelper.KeyValueSplit(pa);
+                    switch (keyValue[0])
                     {
                         case "chal":
-                            chal = marr[1];
+                            chal = keyValue[1];
                             break;
                         case "adr":
-                            adr = marr[1];
+                            adr = keyValue[1];
                             break;
                         case "scsno":
-                            sModel.No = marr[1];
+                            sModel.No = keyValue[1];
                             break;
                         case "cty":
                             break;
                         case "type":
                             break;
                         case "enb":
-                            sModel.IsEnabled = int.Parse(marr[1]);
+                            sModel.IsEnabled = int.Parse(keyValue[1]);
                             break;
                         case "bt":
-                            sModel.Brightness = marr[1];
+                            sModel.Brightness = keyValue[1];
                             break;
                         case "ct":
-                            sModel.ColourTemperature = marr[1];
+                            sModel.ColourTemperature = keyValue[1];
                             break;
                         case "rgb":
-                            sModel.ColourR = marr[1].Split('|')[1];
-                            sModel.ColourG = marr[1].Split('|')[2];
-                            sModel.ColourB = marr[1].Split('|')[3];
+                            sModel.ColourR = keyValue[1].Split('|')[1];
+                            sModel.ColourG = keyValue[1].Split('|')[2];
+                            sModel.ColourB = keyValue[1].Split('|')[3];
                             break;
                         case "rgbw":
-                            sModel.ColourR = marr[1].Split('|')[1];
-                            sModel.ColourG = marr[1].Split('|')[2];
-                            sModel.ColourB = marr[1].Split('|')[3];
-                            sModel.ColourW = marr[1].Split('|')[4];
+                            sModel.ColourR = keyValue[1].Split('|')[1];
+                            sModel.ColourG = keyValue[1].Split('|')[2];
+                            sModel.ColourB = keyValue[1].Split('|')[3];
+                            sModel.ColourW = keyValue[1].Split('|')[4];
                             break;
                         case "xy":
-                            sModel.ColourX = marr[1].Split('|')[1];
-                            sModel.ColourY = marr[1].Split('|')[2];
+                            sModel.ColourX = keyValue[1].Split('|')[1];
+                            sModel.ColourY = keyValue[1].Split('|')[2];
                             break;
                         default:
                             break;
@@ -132,14 +132,15 @@ namespace DaliGatewayConfiguration.Business.SceneManage
             }
             DeviceInfoModel deviceInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
             if (deviceInfo == null) return;
-            var scenes = deviceInfo.Scenes.FirstOrDefault(f => f.No == sModel.No);
-            if (scenes == null)
+            var oldScene = deviceInfo.Scenes.FirstOrDefault(f => f.No == sModel.No);
+            if (oldScene == null)
             {
                 deviceInfo.Scenes.Add(sModel);
             }
             else
             {
-                deviceInfo.Scenes.Remove(scenes);
+                deviceInfo.Scenes.Remove(oldScene);
+
                 deviceInfo.Scenes.Add(sModel);
             }
         }
@@ -171,40 +172,40 @@ namespace DaliGatewayConfiguration.Business.SceneManage
 
                 foreach (string pa in paraArray)
                 {
-                    string[] marr = SplitHelper.KeyValueSplit(pa);
-                    switch (marr[0])
+                    string[] keyValue = SplitHelper.KeyValueSplit(pa);
+                    switch (keyValue[0])
                     {
                         case "scsno":
-                            scsno = marr[1];
+                            scsno = keyValue[1];
                             break;
                         case "ksno":
-                            ksno = marr[1];
+                            ksno = keyValue[1];
                             break;
                         case "chal":
-                            chal = marr[1];
+                            chal = keyValue[1];
                             break;
                         case "nub":
-                            nub = marr[1];
+                            nub = keyValue[1];
                             break;
                         case "type":
-                            type = marr[1];
+                            type = keyValue[1];
                             break;
                         case "enb":
-                            enb = marr[1];
+                            enb = keyValue[1];
                             break;
                         case "bt":
-                            bt = marr[1];
+                            bt = keyValue[1];
                             break;
                         case "ct":
-                            ct = marr[1];
+                            ct = keyValue[1];
                             break;
                         case "rgb":
                         case "rgbw":
                         case "xy":
-                            colour = marr[1];
+                            colour = keyValue[1];
                             break;
                         case "ft":
-                            ft = marr[1];
+                            ft = keyValue[1];
                             break;
                         default:
                             break;

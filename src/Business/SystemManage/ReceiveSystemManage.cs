@@ -60,14 +60,14 @@ namespace DaliGatewayConfiguration.Business.SystemManage
                 string[] paraArray = da.Split(',');
                 foreach (string pa in paraArray)
                 {
-                    string[] marr = pa.Split('=');
-                    switch (marr[0])
+                    string[] keyValue = pa.Split('=');
+                    switch (keyValue[0])
                     {
                         case "ma":
-                            currentValue += marr[1];
+                            currentValue += keyValue[1];
                             break;
                         case "vt":
-                            double.TryParse(marr[1], out decVT);
+                            double.TryParse(keyValue[1], out decVT);
                             decVT = decVT / 10;
                             break;
                         default:

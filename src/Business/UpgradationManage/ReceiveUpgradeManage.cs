@@ -104,10 +104,10 @@ namespace DaliGatewayConfiguration.Business.UpgradationManage
             {
                 foreach (string pa in da.ParameterSplit())
                 {
-                    string[] marr = pa.KeyValueSplit();
-                    if (marr.Length > 1)
+                    string[] keyValue = pa.KeyValueSplit();
+                    if (keyValue.Length > 1)
                     {
-                        fields[marr[0]] = marr[1];
+                        fields[keyValue[0]] = keyValue[1];
                     }
                 }
             }
