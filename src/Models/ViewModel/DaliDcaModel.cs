@@ -64,11 +64,8 @@ namespace DaliGatewayConfiguration.Models.ViewModel
                 try
                 {
                     var data = _project.AddinData[DcaAppMain.ProjectNotesId].Data;
+                    return data != null ? Encoding.UTF8.GetString(data) : string.Empty;
 
-
-                    return data != null
-                        ? Encoding.UTF8.GetString(_project.AddinData[DcaAppMain.ProjectNotesId].Data)
-                        : string.Empty;
                 }
                 catch (Exception)
                 {

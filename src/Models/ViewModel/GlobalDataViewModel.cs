@@ -8,7 +8,8 @@ namespace DaliGatewayConfiguration.Models.ViewModel
     public class GlobalDataViewModel : ViewModelBase
     {
         // 静态成员
-        public static GlobalDataViewModel Instance { get; private set; } = Instance == null ? new GlobalDataViewModel() : Instance;
+        public static GlobalDataViewModel Instance { get; private set; } = new GlobalDataViewModel();
+
 
         // 私有构造函数
         private GlobalDataViewModel() { }

@@ -46,16 +46,16 @@ namespace DaliGatewayConfiguration.Models.ViewModel.DeviceManage
             }
         }
 
-        private string devName;
+        private string deviceName;
         /// <summary>
         /// 设备名
         /// </summary>
         public string DeviceName
         {
-            get { return devName; }
+            get { return deviceName; }
             set
             {
-                devName = value;
+                deviceName = value;
                 OnPropertyChanged(nameof(DeviceName));
             }
         }
