@@ -39,10 +39,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             receiveDeviceManage = new ReceiveDeviceManage();
             this.InitializeComponent();
 
-            var serialize = new JavaScriptSerializer();
-            var str = serialize.Serialize(deviceInfo);
-            LogUtil.Info("【DeviceBrightnessDetail】" + str);
-            DeviceBrightnessDetail.viewModel = serialize.Deserialize<DeviceDetailViewModel>(str);
+            var serializer = new JavaScriptSerializer();
+            var json = serializer.Serialize(deviceInfo);
+            LogUtil.Info("【DeviceBrightnessDetail】" + json);
+            DeviceBrightnessDetail.viewModel = serializer.Deserialize<DeviceDetailViewModel>(json);
+
             chl = deviceInfo.Channel;
             adr = deviceInfo.DeviceAddress;
             this.DataContext = viewModel;

@@ -40,11 +40,12 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         {
             sendDeviceManage = new SendDeviceManage();
             InitializeComponent();
-            var json = new JavaScriptSerializer();
+            var serializer = new JavaScriptSerializer();
 
-            var js = json.Serialize(deviceInfo);
-            LogUtil.Info($"【DeviceRgbDetail】{js}");
-            viewModel = json.Deserialize<DeviceDetailViewModel>(js);
+            var json = serializer.Serialize(deviceInfo);
+            LogUtil.Info($"【DeviceRgbDetail】{json}");
+            viewModel = serializer.Deserialize<DeviceDetailViewModel>(json);
+
             chl = deviceInfo.Channel;
             adr = deviceInfo.DeviceAddress;
             var openColour = viewModel.OpenColour?.DataFrameSplit();

@@ -36,10 +36,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             sendDeviceManage = new SendDeviceManage();
             receiveDeviceManage = new ReceiveDeviceManage();
             InitializeComponent();
-            JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
-            string json = javaScriptSerializer.Serialize(deviceInfo);
-            Common.LogUtil.Info("【DeviceTemperatureDetail】" + json);
-            viewModel = javaScriptSerializer.Deserialize<DeviceDetailViewModel>(json);
+            JavaScriptSerializer serializer = new JavaScriptSerializer();
+            string json = serializer.Serialize(deviceInfo);
+            LogUtil.Info("【DeviceTemperatureDetail】" + json);
+            viewModel = serializer.Deserialize<DeviceDetailViewModel>(json);
+
             chl = deviceInfo.Channel;
             adr = deviceInfo.DeviceAddress;
             ColourTemperatureBackground();
