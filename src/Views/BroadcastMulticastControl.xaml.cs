@@ -38,11 +38,11 @@ namespace DaliGatewayConfiguration.Views
             {
                 if (!broadDic.ContainsKey(item.GroupNo))
                 {
-                    broadDic.Add(item.GroupNo, EnumExtensions.ToDescriptionString(EnumExtensions.StringToEnum(item.Type)) + "Group " + ((int.Parse(item.GroupNo) + 1)).ToString());
+                    broadDic.Add(item.GroupNo, EnumExtensions.ToDescriptionString(EnumExtensions.StringToEnum(item.Type)) + "Group " + (int.Parse(item.GroupNo) + 1).ToString());
                 }
             }
 
-            BroadMethed.ItemsSource = broadDic;
+            BroadMethod.ItemsSource = broadDic;
             this.BrightnessControlComb.ItemsSource = CommonMap.PowerFailBrightness();
             var groupDevice = GlobalDataModel.EtsGroupList.FirstOrDefault(w => w.GroupNo == this.broad);
             if (groupDevice != null)
@@ -52,13 +52,13 @@ namespace DaliGatewayConfiguration.Views
 
             this.viewModel.SwitchStatus = string.Empty;
             this.viewModel.IsColourTemperature = Visibility.Collapsed;
-            if (int.Parse(this.type) == 1)
+            if (int.Parse(this.type) == (int)DeviceTypeEnum.CTEM)
             {
                 this.viewModel.IsColourTemperature = Visibility.Visible;
             }
 
             this.viewModel.IsColour = Visibility.Collapsed;
-            if (int.Parse(this.type) == 2 || int.Parse(this.type) == 3)
+            if (int.Parse(this.type) == (int)DeviceTypeEnum.RGB || int.Parse(this.type) == (int)DeviceTypeEnum.RGBW)
             {
                 this.viewModel.IsColour = Visibility.Visible;
             }
@@ -66,7 +66,7 @@ namespace DaliGatewayConfiguration.Views
             this.DataContext = viewModel;
         }
 
-        private void BroadMethed_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void BroadMethod_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBox selectComb = sender as ComboBox;
             this.broad = selectComb.SelectedValue.ToString();
@@ -102,13 +102,13 @@ namespace DaliGatewayConfiguration.Views
 
             this.viewModel.SwitchStatus = string.Empty;
             this.viewModel.IsColourTemperature = Visibility.Collapsed;
-            if (int.Parse(this.type) == 1)
+            if (int.Parse(this.type) == (int)DeviceTypeEnum.CTEM)
             {
                 this.viewModel.IsColourTemperature = Visibility.Visible;
             }
 
             this.viewModel.IsColour = Visibility.Collapsed;
-            if (int.Parse(this.type) == 2 || int.Parse(this.type) == 3 || int.Parse(this.type) == 4)
+            if (int.Parse(this.type) == (int)DeviceTypeEnum.RGB || int.Parse(this.type) == (int)DeviceTypeEnum.RGBW || int.Parse(this.type) == (int)DeviceTypeEnum.XY)
             {
                 this.viewModel.IsColour = Visibility.Visible;
             }
@@ -247,24 +247,24 @@ namespace DaliGatewayConfiguration.Views
             Action<ColourModel> func = (colour) =>
             {
                 this.viewModel.ColourControlModel = colour;
-                if (int.Parse(this.type) == 2)
+                if (int.Parse(this.type) == (int)DeviceTypeEnum.RGB)
                 {
                     this.viewModel.ColourControl = CommonMethod.ColourRGB(colour.ColorR, colour.ColorG, colour.ColorB);
                 }
-                else if (int.Parse(this.type) == 3)
+                else if (int.Parse(this.type) == (int)DeviceTypeEnum.RGBW)
                 {
                     this.viewModel.ColourControl = CommonMethod.ColourRGBW(colour.ColorR, colour.ColorG, colour.ColorB, colour.ColorW);
                 }
-                else if (int.Parse(this.type) == 4)
+                else if (int.Parse(this.type) == (int)DeviceTypeEnum.XY)
                 {
                     this.viewModel.ColourControl = $"X:{this.viewModel.ColourControlModel.ColorX};Y:{this.viewModel.ColourControlModel.ColorY}";
                 }
             };
-            if (int.Parse(this.type) == 2 || int.Parse(this.type) == 3)
+            if (int.Parse(this.type) == (int)DeviceTypeEnum.RGB || int.Parse(this.type) == (int)DeviceTypeEnum.RGBW)
             {
                 this.GetColor(func, this.viewModel.ColourControlModel);
             }
-            else if (int.Parse(this.type) == 4)
+            else if (int.Parse(this.type) == (int)DeviceTypeEnum.XY)
             {
                 this.GetColorXy(func, this.viewModel.ColourControlModel);
             }
@@ -346,11 +346,11 @@ namespace DaliGatewayConfiguration.Views
                 {
                     string cmd = "rgb";
                     string value = CommonMethod.ColourParameter(this.viewModel.ColourControl);
-                    if (int.Parse(this.type) == 3)
+                    if (int.Parse(this.type) == (int)DeviceTypeEnum.RGBW)
                     {
                         cmd = "rgbw";
                     }
-                    else if (int.Parse(this.type) == 4)
+                    else if (int.Parse(this.type) == (int)DeviceTypeEnum.XY)
                     {
                         cmd = "xy";
                         value = string.Format("|{0}|{1}", (int)(this.viewModel.ColourControlModel.ColorX * DcaConfiguration.XyConvertValue), (int)(this.viewModel.ColourControlModel.ColorY * DcaConfiguration.XyConvertValue));
