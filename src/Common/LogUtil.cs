@@ -44,9 +44,9 @@ namespace DaliGatewayConfiguration.Common
                 }
                 if (!File.Exists(path))
                 {
-                    using (var sr = new FileStream(path, FileMode.Create))
+                    using (var newFile = new FileStream(path, FileMode.Create))
                     {
-                        sr.Close();
+                        newFile.Close();
                     }
                 }
                 using (var file = new FileStream(path, FileMode.Append, FileAccess.Write))

@@ -207,11 +207,11 @@ namespace DaliGatewayConfiguration.Views
 
         private SceneManageViewModel SelectCurrentModel(string type, string id)
         {
-            var val = currentSceneList.FirstOrDefault(w => w.Channel == GlobalDataViewModel.Instance.ChannelValue &&
-                                                           w.SceneId == sceneId &&
-                                                           w.Type == type &&
-                                                           w.Id == id);
-            return val;
+            return currentSceneList.FirstOrDefault(w => w.Channel == GlobalDataViewModel.Instance.ChannelValue &&
+                                                        w.SceneId == sceneId &&
+                                                        w.Type == type &&
+                                                        w.Id == id);
+
         }
         private void CheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
