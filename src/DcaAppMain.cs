@@ -17,14 +17,14 @@ namespace DaliGatewayConfiguration
     /// <summary>
     /// 请勿更改此文件中的类名称，因为该类为 KNX ETS 工具的插件类。
     /// </summary>
-    [AddIn("KNX-DALI-2 Gateway Configuration", Publisher = "JALRATIX", Version = "1.0.0.8")]
+    [AddIn(DcaConfiguration.Title, Publisher = DcaConfiguration.Publisher, Version = DcaConfiguration.Version)]
     public class DcaAppMain : IDeviceConfigurationAddIn, IDeviceConfigurationLifeCycleEvent
     {
         private XmlDocument _configuration;
         private XmlDocument _userConfiguration;
         private static Project _project;
         private static Device _nowDevice;
-        private static DcaAppMain _mInstance;
+        private static DcaAppMain _instance;
         private IInitializationContext iInitializationContext;
 
         /// <summary>
@@ -32,13 +32,13 @@ namespace DaliGatewayConfiguration
         /// </summary>
         public DcaAppMain()
         {
-            _mInstance = this;
-            Title = "KNX-DALI-2 Gateway Configuration";
+            _instance = this;
+            Title = DcaConfiguration.Title;
         }
 
-        public static void SetNowDevice(Device pDevice)
+        public static void SetNowDevice(Device device)
         {
-            _nowDevice = pDevice;
+            _nowDevice = device;
         }
 
         /// <inheritdoc />
@@ -54,7 +54,7 @@ namespace DaliGatewayConfiguration
         {
             get
             {
-                return "M0085-A01D1";
+                return DcaConfiguration.AppId;
             }
         }
 
@@ -95,9 +95,9 @@ namespace DaliGatewayConfiguration
                     var node = _userConfiguration.SelectSingleNode(string.Format("//{0}", AppId));
                     if (node != null)
                     {
-                        var nodedoc = _userConfiguration.CreateElement(string.Empty, "AppTitle", string.Empty);
-                        nodedoc.InnerText = Title;
-                        node.AppendChild(nodedoc);
+                        var titleNode = _userConfiguration.CreateElement(string.Empty, "AppTitle", string.Empty);
+                        titleNode.InnerText = Title;
+                        node.AppendChild(titleNode);
                     }
                 }
 
@@ -252,7 +252,8 @@ namespace DaliGatewayConfiguration
             }
         }
 
-        public static DcaAppMain Instance => _mInstance;
+        public static DcaAppMain Instance => _instance;
+
         /// <summary>
         /// 获取当前ETS项目
         /// </summary>

@@ -4,7 +4,6 @@ using DaliGatewayConfiguration.Models.ViewModel;
 using System.Windows.Controls;
 using DaliGatewayConfiguration.Enums;
 using System;
-using System.IO.Ports;
 using System.Threading.Tasks;
 using DaliGatewayConfiguration.KnxComm;
 using System.Windows;
@@ -129,7 +128,7 @@ namespace DaliGatewayConfiguration.Views
                     }
                     GlobalDataModel.IsUpgrade = true;
 
-                    KnxComm.SendMessage.KnxUpgrade(upgradeModel.DeviceId, upgradeModel.FirmwareData, upgradeModel.FirmwareLen);
+                    SendMessage.KnxUpgrade(upgradeModel.DeviceId, upgradeModel.FirmwareData, upgradeModel.FirmwareLen);
 
                     GlobalDataModel.IsUpgrade = false;
 
