@@ -11,13 +11,14 @@ namespace DaliGatewayConfiguration.Common
         {
             Task.Run(() =>
             {
-                var count = 50;
+                var step = 50;
                 int total = time * 1000;
-                GlobalDataViewModel.Instance.ProgressBarMaximum = total / count;
-                for (int i = 0; i <= total / count; i++)
+                GlobalDataViewModel.Instance.ProgressBarMaximum = total / step;
+                for (int i = 0; i <= total / step; i++)
                 {
                     GlobalDataViewModel.Instance.ProgressBarValue = i;
-                    System.Threading.Thread.Sleep(count);
+                    System.Threading.Thread.Sleep(step);
+
                 }
             });
 
