@@ -163,7 +163,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     brightnessPanel.Children.Add(brightnessCombox);
 
 
-                    ScenarioCnfigGrid.Children.Add(brightnessPanel);
+                    ScenarioConfigGrid.Children.Add(brightnessPanel);
                     col++;
                     no++;
                     #endregion
@@ -283,7 +283,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var panel = this.ScenarioCnfigGrid.Children;
+                var panel = this.ScenarioConfigGrid.Children;
                 string[] sceneFrames = scenes.Split('*');
                 string scsno = "";
                 string chal = "";
@@ -396,7 +396,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             device.DeviceAddress = chal;
             device.Groups = Groups.ToList();
 
-            FindChildControls(this.ScenarioCnfigGrid);
+            FindChildControls(this.ScenarioConfigGrid);
             device.Scenes = this.Scenes;
 
             sendDeviceManage.SetDeviceConfig(device, false);
@@ -472,7 +472,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 NavigationService.RemoveBackEntry();
                 NavigationService.Content = null;
             }
-            FindChildControls(this.ScenarioCnfigGrid);
+            FindChildControls(this.ScenarioConfigGrid);
             CommonMethod.ViewModelUpdateCacheModel(viewModel, Groups.ToList(), this.Scenes);
         }
         #endregion

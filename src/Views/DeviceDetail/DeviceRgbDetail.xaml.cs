@@ -198,7 +198,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         }
                     }
                     wrap.Children.Add(tempe);
-                    ScenarioCnfigGrid.Children.Add(wrap);
+                    ScenarioConfigGrid.Children.Add(wrap);
                     col++;
                 }
             }
@@ -329,7 +329,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             Application.Current.Dispatcher.Invoke(() =>
             {
                 // 解析数据
-                var wrapGroups = ScenarioCnfigGrid.Children;
+                var wrapGroups = ScenarioConfigGrid.Children;
                 string[] sceneFrames = scenes.Split('*');
                 string scsno = "";
                 string chal = "";
@@ -391,7 +391,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         if (!string.IsNullOrEmpty(brightness) && enb == "1")
                         {
                             string wrap = "SceneWrapPanelTempe" + scsno;
-                            var wrapPanel = ScenarioCnfigGrid.Children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
+                            var wrapPanel = ScenarioConfigGrid.Children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                             string tempe = "SceneBrightness" + scsno;
                             var comb = wrapPanel?.Children?.OfType<ComboBox>()?.FirstOrDefault(b => b.Name == tempe);
                             comb.SelectedIndex = int.Parse(brightness);
@@ -499,7 +499,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             if (string.IsNullOrEmpty(directAddress)) return;
             model.DeviceAddress = directAddress;
             model.Groups = Groups.ToList();
-            FindChildControls(ScenarioCnfigGrid);
+            FindChildControls(ScenarioConfigGrid);
             model.Scenes = Scenes;
             sendDeviceManage.SetDeviceConfig(model, false);
 
@@ -608,7 +608,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             GetColor(func, viewModel.ColourControlModel);
         }
         //-RGBW配置
-        private void OpenColoureBtn_Click(object sender, RoutedEventArgs e)
+        private void OpenColourBtn_Click(object sender, RoutedEventArgs e)
         {
             Action<ColourModel> func = colour =>
                 {
@@ -625,7 +625,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             GetColor(func, viewModel.OpenColourModel);
         }
 
-        private void OffLineColoureBtn_Click(object sender, RoutedEventArgs e)
+        private void OffLineColourBtn_Click(object sender, RoutedEventArgs e)
         {
             Action<ColourModel> func = colour =>
                 {
@@ -697,7 +697,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 NavigationService.RemoveBackEntry();
                 NavigationService.Content = null;
             }
-            FindChildControls(ScenarioCnfigGrid);
+            FindChildControls(ScenarioConfigGrid);
             CommonMethod.ViewModelUpdateCacheModel(viewModel, Groups.ToList(), Scenes);
         }
         #region  功能区域

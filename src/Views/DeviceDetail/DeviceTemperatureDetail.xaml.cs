@@ -183,7 +183,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
 
                     wrapPanel.Children.Add(textBlock);
 
-                    ScenarioCnfigGrid.Children.Add(wrapPanel);
+                    ScenarioConfigGrid.Children.Add(wrapPanel);
                     columnNumber++;
                     sceneNo++;
                 }
@@ -289,7 +289,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var array = ScenarioCnfigGrid.Children;
+                var array = ScenarioConfigGrid.Children;
                 var arrScene = scenes.Split('*');
                 string scsno = "",chal="",adr="", enb = "", cft = "", ctt = "",bt=""; ;
                 foreach (var scene in arrScene)
@@ -416,7 +416,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             if (string.IsNullOrEmpty(result)) return;
             modelInfo.DeviceAddress = result;
             modelInfo.Groups = Groups.ToList();
-            FindChildControls(ScenarioCnfigGrid);
+            FindChildControls(ScenarioConfigGrid);
             modelInfo.Scenes = Scenes;
             sendDeviceManage.SetDeviceConfig(modelInfo,false);
         }
@@ -521,7 +521,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         }
 
         //起灯色温值
-        private void OpenColouretempBtn_Click(object sender, RoutedEventArgs e)
+        private void OpenColourTempBtn_Click(object sender, RoutedEventArgs e)
         {
             Action<string, Color> func = (v, color) =>
             {
@@ -536,7 +536,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         }
 
         //系统故障色温值1
-        private void OffLineColouretempBtn_Click(object sender, RoutedEventArgs e)
+        private void OffLineColourTempBtn_Click(object sender, RoutedEventArgs e)
         {
             Action<string, Color> func = (v, color) =>
             {
@@ -655,7 +655,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 NavigationService.Content = null;
             }
 
-            FindChildControls(ScenarioCnfigGrid);
+            FindChildControls(ScenarioConfigGrid);
             CommonMethod.ViewModelUpdateCacheModel(viewModel, Groups.ToList(), Scenes);  
         }
 

@@ -196,7 +196,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     }
                     wrapPanelTemp.Children.Add(textBlock);
 
-                    this.ScenarioCnfigGrid.Children.Add(wrapPanelTemp);
+                    this.ScenarioConfigGrid.Children.Add(wrapPanelTemp);
                     #endregion
 
                     i++;
@@ -312,7 +312,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var children = this.ScenarioCnfigGrid.Children;
+                var children = this.ScenarioConfigGrid.Children;
                 var scenesArray = scenes.Split('*');
                 string scsno = "";
                 string chal = "";
@@ -371,32 +371,32 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             }
                         }
                         //UI
-                        var wrapbrightness = "SceneWrapPanelTempe" + scsno;
-                        var wrap2 = children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrapbrightness);
+                        var scenePanelName = "SceneWrapPanelTempe" + scsno;
+                        var scenePanel = children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == scenePanelName);
 
                         var brightness = "SceneBrightness" + scsno;
-                        var comboxbrightness = wrap2?.Children.OfType<ComboBox>().FirstOrDefault(b => b.Name == brightness);
-                        comboxbrightness.SelectedIndex = 0;
+                        var brightnessCombo = scenePanel?.Children.OfType<ComboBox>().FirstOrDefault(b => b.Name == brightness);
+                        brightnessCombo.SelectedIndex = 0;
                         if (!string.IsNullOrEmpty(bt) && enb == "1")
                         {
-                            comboxbrightness.SelectedIndex = int.Parse(bt);
+                            brightnessCombo.SelectedIndex = int.Parse(bt);
                         }
 
-                        var tempe = "SceneTextBlockColour" + scsno;
-                        var texts = wrap2?.Children.OfType<TextBlock>().FirstOrDefault(b => b.Name == tempe);
-                        texts.Text = "X:0;Y:0";
+                        var controlName = "SceneTextBlockColour" + scsno;
+                        var colourText = scenePanel?.Children.OfType<TextBlock>().FirstOrDefault(b => b.Name == controlName);
+                        colourText.Text = "X:0;Y:0";
 
-                        tempe = "SceneButtonColor" + scsno;
-                        var scbutton = wrap2?.Children.OfType<Button>().FirstOrDefault(b => b.Name == tempe);
-                        scbutton.Background = new SolidColorBrush(Color.FromRgb(221, 221, 221));
+                        controlName = "SceneButtonColor" + scsno;
+                        var colourButton = scenePanel?.Children.OfType<Button>().FirstOrDefault(b => b.Name == controlName);
+                        colourButton.Background = new SolidColorBrush(Color.FromRgb(221, 221, 221));
 
                         if (!string.IsNullOrEmpty(xy) && enb == "1")
                         {
-                            var xyarr = SplitHelper.ArraySplit(xy);
-                            texts.Text = string.Format("X:{0};Y:{1};", double.Parse(xyarr[1]) / DcaConfiguration.XyConvertValue, double.Parse(xyarr[2]) / DcaConfiguration.XyConvertValue);
-                            XyColor xyColor = new XyColor(double.Parse(xyarr[1]) / DcaConfiguration.XyConvertValue, double.Parse(xyarr[2]) / DcaConfiguration.XyConvertValue);
+                            var xyArray = SplitHelper.ArraySplit(xy);
+                            colourText.Text = string.Format("X:{0};Y:{1};", double.Parse(xyArray[1]) / DcaConfiguration.XyConvertValue, double.Parse(xyArray[2]) / DcaConfiguration.XyConvertValue);
+                            XyColor xyColor = new XyColor(double.Parse(xyArray[1]) / DcaConfiguration.XyConvertValue, double.Parse(xyArray[2]) / DcaConfiguration.XyConvertValue);
                             RgbaColor rgbaColor = new RgbaColor((int)xyColor.R, (int)xyColor.G, (int)xyColor.B, 255);
-                            scbutton.Background = rgbaColor.SolidColorBrush;
+                            colourButton.Background = rgbaColor.SolidColorBrush;
                         }
                     }
 
@@ -470,7 +470,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             model.Groups = Groups.ToList();
 
             //场景
-            FindChildControls(ScenarioCnfigGrid);
+            FindChildControls(ScenarioConfigGrid);
             model.Scenes = Scenes;
 
             sendDeviceManage.SetDeviceConfig(model, false);
@@ -557,38 +557,38 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         }
         private void ColourControlModelBtn_Click(object sender, RoutedEventArgs e)
         {
-            Action<ColourModel> action = (ColourModel) =>
+            Action<ColourModel> action = (colourModel) =>
             {
-                viewModel.ColourControlModel = ColourModel;
+                viewModel.ColourControlModel = colourModel;
             };
             GetColor(action, viewModel.ColourControlModel);
         }
-        private void OpenColoureBtn_Click(object sender, RoutedEventArgs e)
+        private void OpenColourBtn_Click(object sender, RoutedEventArgs e)
         {
-            Action<ColourModel> action = (ColourModel) =>
+            Action<ColourModel> action = (colourModel) =>
             {
                 //颜色改变
-                viewModel.OpenColourModel = ColourModel;
+                viewModel.OpenColourModel = colourModel;
                 viewModel.OpenColour = string.Format("X:{0};Y:{1}", viewModel.OpenColourModel.ColorX, viewModel.OpenColourModel.ColorY);
             };
             GetColor(action, viewModel.OpenColourModel);
         }
-        private void OffLineColoureBtn_Click(object sender, RoutedEventArgs e)
+        private void OffLineColourBtn_Click(object sender, RoutedEventArgs e)
         {
-            Action<ColourModel> action = (ColourModel) =>
+            Action<ColourModel> action = (colourModel) =>
             {
                 //颜色改变
-                viewModel.OffColourModel = ColourModel;
+                viewModel.OffColourModel = colourModel;
                 viewModel.OfflineColour = string.Format("X:{0};Y:{1}", viewModel.OffColourModel.ColorX, viewModel.OffColourModel.ColorY);
             };
             GetColor(action, viewModel.OffColourModel);
         }
         private void ColorButton_Click(object sender, RoutedEventArgs e)
         {
-            ColourModel colore = new ColourModel();
+            ColourModel chosenColour = new ColourModel();
             Action<ColourModel> action = (colourModel) =>
             {
-                colore = colourModel;
+                chosenColour = colourModel;
 
                 Button btn = (Button)sender;
                 string tag = btn.Tag.ToString();
@@ -609,7 +609,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     btn.Background = rgbaColor.SolidColorBrush;
                 }
             };
-            GetColor(action, colore);
+            GetColor(action, chosenColour);
 
         }
 
@@ -623,7 +623,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 NavigationService.Content = null;
             }
 
-            FindChildControls(ScenarioCnfigGrid);
+            FindChildControls(ScenarioConfigGrid);
             CommonMethod.ViewModelUpdateCacheModel(viewModel, Groups.ToList(), Scenes);
         }
         private void OpenControlBtn_Click(object sender, RoutedEventArgs e)
