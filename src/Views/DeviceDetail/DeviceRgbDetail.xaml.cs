@@ -182,22 +182,22 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     }
                     wrap.Children.Add(btnCol);
                     //颜色值
-                    TextBlock tempe = new TextBlock();
-                    tempe.Text = "";
-                    tempe.Name = "SceneColour" + col.ToString();
-                    tempe.Tag = col;
-                    tempe.VerticalAlignment = VerticalAlignment.Center;
-                    tempe.Width = 150;
+                    TextBlock colourText = new TextBlock();
+                    colourText.Text = "";
+                    colourText.Name = "SceneColour" + col.ToString();
+                    colourText.Tag = col;
+                    colourText.VerticalAlignment = VerticalAlignment.Center;
+                    colourText.Width = 150;
                     if (!string.IsNullOrEmpty(scene?.ColourB) && scene?.IsEnabled == 1)
                     {
 
-                        tempe.Text = CommonMethod.ColourRGB(scene?.ColourR, scene?.ColourG, scene?.ColourB);
+                        colourText.Text = CommonMethod.ColourRGB(scene?.ColourR, scene?.ColourG, scene?.ColourB);
                         if (viewModel.ColourType == "3")
                         {
-                            tempe.Text = CommonMethod.ColourRGBW(scene?.ColourR, scene?.ColourG, scene?.ColourB, scene?.ColourW);
+                            colourText.Text = CommonMethod.ColourRGBW(scene?.ColourR, scene?.ColourG, scene?.ColourB, scene?.ColourW);
                         }
                     }
-                    wrap.Children.Add(tempe);
+                    wrap.Children.Add(colourText);
                     ScenarioConfigGrid.Children.Add(wrap);
                     col++;
                 }
@@ -329,7 +329,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
             Application.Current.Dispatcher.Invoke(() =>
             {
                 // 解析数据
-                var wrapGroups = ScenarioConfigGrid.Children;
+                var sceneChildren = ScenarioConfigGrid.Children;
                 string[] sceneFrames = scenes.Split('*');
                 string scsno = "";
                 string chal = "";
@@ -377,8 +377,8 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                                     break;
                                 case "enb":
                                     {
-                                        string wrap = "SceneWrapPanelTempe" + scsno;
-                                        var wrapPanel = wrapGroups.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
+                                        string panelName = "SceneWrapPanelTempe" + scsno;
+                                        var wrapPanel = sceneChildren.OfType<WrapPanel>().FirstOrDefault(b => b.Name == panelName);
                                         string check = "SceneCheckBox" + scsno;
                                         var checkBox = wrapPanel?.Children?.OfType<CheckBox>()?.FirstOrDefault(b => b.Name == check);
                                         checkBox.IsChecked = int.Parse(data[1]) == 1;
@@ -390,39 +390,39 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
 
                         if (!string.IsNullOrEmpty(brightness) && enb == "1")
                         {
-                            string wrap = "SceneWrapPanelTempe" + scsno;
-                            var wrapPanel = ScenarioConfigGrid.Children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
-                            string tempe = "SceneBrightness" + scsno;
-                            var comb = wrapPanel?.Children?.OfType<ComboBox>()?.FirstOrDefault(b => b.Name == tempe);
+                            string panelName = "SceneWrapPanelTempe" + scsno;
+                            var wrapPanel = ScenarioConfigGrid.Children.OfType<WrapPanel>().FirstOrDefault(b => b.Name == panelName);
+                            string controlName = "SceneBrightness" + scsno;
+                            var comb = wrapPanel?.Children?.OfType<ComboBox>()?.FirstOrDefault(b => b.Name == controlName);
                             comb.SelectedIndex = int.Parse(brightness);
                         }
 
                         if (!string.IsNullOrEmpty(rgb) && enb == "1")
                         {
-                            string wrap = "SceneWrapPanelTempe" + scsno;
-                            var wrapPanel = wrapGroups.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
-                            string tempe = "SceneColour" + scsno;
-                            var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == tempe);
+                            string panelName = "SceneWrapPanelTempe" + scsno;
+                            var wrapPanel = sceneChildren.OfType<WrapPanel>().FirstOrDefault(b => b.Name == panelName);
+                            string controlName = "SceneColour" + scsno;
+                            var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == controlName);
                             var colourArray = rgb.ArraySplit();
                             text.Text = CommonMethod.ColourRGB(colourArray[1], colourArray[2], colourArray[3]);
 
-                            tempe = "SceneButtonColour" + scsno;
-                            var btn = wrapPanel?.Children?.OfType<Button>()?.FirstOrDefault(b => b.Name == tempe);
+                            controlName = "SceneButtonColour" + scsno;
+                            var btn = wrapPanel?.Children?.OfType<Button>()?.FirstOrDefault(b => b.Name == controlName);
                             var rgbaColor = new RgbaColor(text.Text.DataFrameSplit());
                             btn.Background = new SolidColorBrush(rgbaColor.Color);
                         }
                         if (!string.IsNullOrEmpty(rgbw) && enb == "1")
                         {
-                            string wrap = "SceneWrapPanelTempe" + scsno;
-                            var wrapPanel = wrapGroups.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
-                            string tempe = "SceneColour" + scsno;
-                            var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == tempe);
+                            string panelName = "SceneWrapPanelTempe" + scsno;
+                            var wrapPanel = sceneChildren.OfType<WrapPanel>().FirstOrDefault(b => b.Name == panelName);
+                            string controlName = "SceneColour" + scsno;
+                            var text = wrapPanel?.Children?.OfType<TextBlock>()?.FirstOrDefault(b => b.Name == controlName);
                             var colourArray = rgbw.ArraySplit();
                             var rgbwText = CommonMethod.ColourRGBW(colourArray[1], colourArray[2], colourArray[3], colourArray[4]);
                             text.Text = rgbwText;
 
-                            tempe = "SceneButtonColour" + scsno;
-                            var btn = wrapPanel?.Children?.OfType<Button>()?.FirstOrDefault(b => b.Name == tempe);
+                            controlName = "SceneButtonColour" + scsno;
+                            var btn = wrapPanel?.Children?.OfType<Button>()?.FirstOrDefault(b => b.Name == controlName);
                             var rgbaColor = new RgbaColor(rgbwText.DataFrameSplit());
                             btn.Background = new SolidColorBrush(rgbaColor.Color);
 

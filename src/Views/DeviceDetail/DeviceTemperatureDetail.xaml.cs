@@ -289,54 +289,54 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var array = ScenarioConfigGrid.Children;
-                var arrScene = scenes.Split('*');
-                string scsno = "",chal="",adr="", enb = "", cft = "", ctt = "",bt=""; ;
-                foreach (var scene in arrScene)
+                var sceneChildren = ScenarioConfigGrid.Children;
+                var sceneFrames = scenes.Split('*');
+                string scsno = "",chal="",adr="", enb = "", cft = "", ctt = "",bt="";
+                foreach (var scene in sceneFrames)
                 {
                     if (string.IsNullOrEmpty(scene))
                         continue;
-                    var arrScenes = scene.Split(';');
-                    foreach (var arr in arrScenes)
+                    var sceneFields = scene.Split(';');
+                    foreach (var field in sceneFields)
                     {
-                        var arrInfo=arr.Split(',');
-                        if (arrInfo.Length < 2)
+                        var parameters=field.Split(',');
+                        if (parameters.Length < 2)
                             continue;
-                        foreach(var index in arrInfo)
+                        foreach(var parameter in parameters)
                         {
-                            var arrIndex = index.Split('=');
-                            switch (arrIndex[0])
+                            var keyValue = parameter.Split('=');
+                            switch (keyValue[0])
                             {
                                 case "scsno":
-                                    scsno = arrIndex[1];
+                                    scsno = keyValue[1];
                                     break;
                                 case "enb":
-                                    var wrapNo = "SceneWrapPanelColourTempe" + scsno;
-                                    var wrap = array.OfType<WrapPanel>().FirstOrDefault(b=>b.Name== wrapNo);
+                                    var panelName = "SceneWrapPanelColourTempe" + scsno;
+                                    var wrap = sceneChildren.OfType<WrapPanel>().FirstOrDefault(b=>b.Name== panelName);
                                     var check = "SceneCheckBox" + scsno;
                                     var checkBox = wrap?.Children?.OfType<CheckBox>().FirstOrDefault(b => b.Name == check);
-                                    checkBox.IsChecked = int.Parse(arrIndex[1]) == 1;//启用
-                                    enb = arrIndex[1];
+                                    checkBox.IsChecked = int.Parse(keyValue[1]) == 1;//启用
+                                    enb = keyValue[1];
                                     break;
                                 case "chal":
-                                    chal = arrIndex[1];
+                                    chal = keyValue[1];
                                     break;
                                 case "adr":
-                                    adr = arrIndex[1];
+                                    adr = keyValue[1];
                                     break;
                                 case "cft":
-                                    cft = arrIndex[1];
+                                    cft = keyValue[1];
                                     break;
                                 case "bt":
-                                    bt = arrIndex[1];
+                                    bt = keyValue[1];
                                     break;
                                 case "ct":
-                                    ctt = arrIndex[1];
+                                    ctt = keyValue[1];
                                     break;
                             }
                         }
-                        var wrap1 = "SceneWrapPanelColourTempe" + scsno;
-                        var wrapPanel = array.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap1);
+                        var scenePanelName = "SceneWrapPanelColourTempe" + scsno;
+                        var wrapPanel = sceneChildren.OfType<WrapPanel>().FirstOrDefault(b => b.Name == scenePanelName);
                         var brightness="SceneBrightness" + scsno;
                         var comboBox = wrapPanel?.Children?.OfType<ComboBox>().FirstOrDefault(b => b.Name == brightness);
                         comboBox.SelectedIndex = 0;
@@ -344,11 +344,11 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         {
                             comboBox.SelectedIndex = int.Parse(bt);
                         }
-                        var tempe = "SceneColorTempeValue" + scsno;
-                        var textBlock = wrapPanel?.Children?.OfType<TextBlock>().FirstOrDefault(b => b.Name == tempe);
+                        var controlName = "SceneColorTempeValue" + scsno;
+                        var textBlock = wrapPanel?.Children?.OfType<TextBlock>().FirstOrDefault(b => b.Name == controlName);
                         textBlock.Text = "0K";
-                        tempe = "SceneColorTempeColour" + scsno;
-                        var buttonColor = wrapPanel?.Children?.OfType<Button>().FirstOrDefault(b => b.Name == tempe);
+                        controlName = "SceneColorTempeColour" + scsno;
+                        var buttonColor = wrapPanel?.Children?.OfType<Button>().FirstOrDefault(b => b.Name == controlName);
                         buttonColor.Background = new SolidColorBrush(Color.FromRgb(221, 221, 221));
                         if (!string.IsNullOrEmpty(ctt) && enb == "1")
                         {
@@ -361,23 +361,23 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     //更新数据模型
                     var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
                     if (device == null) continue;
-                    var scene1 = device.Scenes.FirstOrDefault(f => f.No == scsno);
-                    if (scene1 == null)
+                    var sceneModel = device.Scenes.FirstOrDefault(f => f.No == scsno);
+                    if (sceneModel == null)
                     {
-                        scene1 = new DeviceSceneModel()
+                        sceneModel = new DeviceSceneModel()
                         {
                             No = scsno,
                             ColourTemperature = ctt,
                             IsEnabled = int.Parse(enb),
                             Brightness=bt
                         };
-                        device.Scenes.Add(scene1);
+                        device.Scenes.Add(sceneModel);
                     }
                     else
                     {
-                        scene1.ColourTemperature = ctt;
-                        scene1.IsEnabled = int.Parse(enb);
-                        scene1.Brightness = bt;
+                        sceneModel.ColourTemperature = ctt;
+                        sceneModel.IsEnabled = int.Parse(enb);
+                        sceneModel.Brightness = bt;
                     }
                 }
             });
