@@ -290,59 +290,59 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                 string adr = "";
                 string enb = "";
                 string cft = "";
-                string btn = "";
+                string brightnessValue = "";
 
                 foreach (string s in sceneFrames)
                 {
                     if (string.IsNullOrEmpty(s)) continue;
-                    string[] values = s.Split(';');
-                    foreach (string val in values)
+                    string[] sceneFields = s.Split(';');
+                    foreach (string field in sceneFields)
                     {
-                        string[] keyValue = val.Split(',');
+                        string[] parameters = field.Split(',');
 
-                        if (keyValue.Length < 2) continue;
-                        foreach (string kv in keyValue)
+                        if (parameters.Length < 2) continue;
+                        foreach (string parameter in parameters)
                         {
-                            var arr = kv.Split('=');
-                            switch (arr[0])
+                            var keyValue = parameter.Split('=');
+                            switch (keyValue[0])
                             {
                                 case "scsno":
-                                    scsno = arr[1];
+                                    scsno = keyValue[1];
                                     break;
                                 case "chal":
-                                    chal = arr[1];
+                                    chal = keyValue[1];
                                     break;
                                 case "enb":
                                     string wrap = "SceneWrapPanelBri" + scsno;
                                     WrapPanel wrapPanel = panel.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                                     string check = "SceneCheckBox" + scsno;
                                     CheckBox checkbox = wrapPanel?.Children?.OfType<CheckBox>().FirstOrDefault(b => b.Name == check);
-                                    checkbox.IsChecked = int.Parse(arr[1]) == 1;
-                                    enb = arr[1];
+                                    checkbox.IsChecked = int.Parse(keyValue[1]) == 1;
+                                    enb = keyValue[1];
                                     break;
                                 case "adr":
-                                    adr = arr[1];
+                                    adr = keyValue[1];
                                     break;
                                 case "cft":
-                                    cft = arr[1];
+                                    cft = keyValue[1];
 
                                     break;
 
                                 case "bt":
-                                    btn = arr[1];
+                                    brightnessValue = keyValue[1];
                                     break;
                             }
                         }
                      
 
                         #region brightness
-                        if (!string.IsNullOrEmpty(btn) && enb == "1")
+                        if (!string.IsNullOrEmpty(brightnessValue) && enb == "1")
                         {
                             string wrap = "SceneWrapPanelBri" + scsno;
                             WrapPanel wrapPanel = panel.OfType<WrapPanel>().FirstOrDefault(b => b.Name == wrap);
                             string brightness = "SceneBrightness" + scsno;
                             ComboBox brightnessBox = wrapPanel?.Children?.OfType<ComboBox>().FirstOrDefault(b => b.Name == brightness);
-                            brightnessBox.SelectedIndex = int.Parse(btn);
+                            brightnessBox.SelectedIndex = int.Parse(brightnessValue);
                         }
                        
                         #endregion
@@ -353,13 +353,13 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     var scene = deviceInfo.Scenes.FirstOrDefault(f => f.No == scsno);
                     if (scene == null)
                     {
-                        scene = new DeviceSceneModel() { No = scsno, IsEnabled = int.Parse(enb), Brightness = btn};
+                        scene = new DeviceSceneModel() { No = scsno, IsEnabled = int.Parse(enb), Brightness = brightnessValue};
                         deviceInfo.Scenes.Add(scene);
                     }
                     else
                     {
                         scene.IsEnabled = int.Parse(enb);
-                        scene.Brightness = btn;
+                        scene.Brightness = brightnessValue;
                     }
                 }
             });
