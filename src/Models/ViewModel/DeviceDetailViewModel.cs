@@ -683,8 +683,8 @@ namespace DaliGatewayConfiguration.Models.ViewModel
         {
             get
             {
-                var ColourTypeName = EnumExtensions.ToDescriptionString(EnumExtensions.StringToEnum(colourType));
-                return ColourTypeName;
+                return EnumExtensions.ToDescriptionString(EnumExtensions.StringToEnum(colourType));
+
             }
             set
             {
