@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using DaliGatewayConfiguration.Business.DeviceManage;
 using DaliGatewayConfiguration.Business.SceneManage;
 using DaliGatewayConfiguration.Business.SystemManage;
 using DaliGatewayConfiguration.Business.UpgradationManage;
 using DaliGatewayConfiguration.Enums;
+using DaliGatewayConfiguration.Models.Model;
 using Xunit;
 
 namespace DaliGatewayConfiguration.Tests
@@ -35,6 +37,28 @@ namespace DaliGatewayConfiguration.Tests
             finally
             {
                 ReceiveSceneManage.delegateGlobalScene = null;
+            }
+        }
+
+        [Fact]
+        public void GroupTypeReplyReplacesEveryStoredCopyOfTheGroup()
+        {
+            var saved = GlobalDataModel.EtsGroupList;
+            GlobalDataModel.EtsGroupList = new List<EtsGroupModel>
+            {
+                new EtsGroupModel { Channel = "0", GroupNo = "3", Type = "2" },
+                new EtsGroupModel { Channel = "0", GroupNo = "3", Type = "2" },
+                new EtsGroupModel { Channel = "0", GroupNo = "4", Type = "2" },
+            };
+            try
+            {
+                new ReceiveDeviceManage().ReceiveDeviceManageMessage("10", "8;cmd=2;fun=10;pst=2;chal=0,gno=3,type=6;4C*");
+                var groups = GlobalDataModel.EtsGroupList;
+                Assert.Equal(new[] { "4:2", "3:6" }, groups.ConvertAll(g => g.GroupNo + ":" + g.Type));
+            }
+            finally
+            {
+                GlobalDataModel.EtsGroupList = saved;
             }
         }
 

@@ -214,8 +214,8 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                                 deviceInfo.MinPhyColourTemperature = array[1];
                                 break;
                             case "cur":
-                                int.TryParse(array[1], out int value);
-                                deviceInfo.DimmingCurve = value;
+                                if (int.TryParse(array[1], out int value))
+                                    deviceInfo.DimmingCurve = value;
                                 break;
                         }
                     }
@@ -280,7 +280,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                     var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f =>
                         GlobalDataViewModel.Instance.ChannelValue == chal && f.Channel == chal && f.DeviceAddress == adr);
                     if (device == null)
-                        return;
+                        continue;
                     device.Channel = chal;
                     device.DeviceStatus = swh; // 亮灭状态
                     device.CurrentBrightness = bt; // 亮度
@@ -360,7 +360,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                     var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f =>
                         GlobalDataViewModel.Instance.ChannelValue == ets.Channel && f.Channel == ets.Channel && f.No.ToString() == ets.Ecg);
                     if (device == null)
-                        return;
+                        continue;
                     device.Channel = GlobalDataViewModel.Instance.ChannelValue;
                     device.EcgAddress = ets.Ecg;
                     device.EcgType = (DeviceTypeEnum)int.Parse(ets.Type);
@@ -398,7 +398,7 @@ namespace DaliGatewayConfiguration.Business.DeviceManage
                         }
                     }
 
-                    var groupModel = GlobalDataModel.EtsGroupList.Where(w => w.GroupNo == etsGroup.GroupNo);
+                    var groupModel = GlobalDataModel.EtsGroupList.Where(w => w.GroupNo == etsGroup.GroupNo).ToArray();
                     for (int i = 0; i < groupModel.Count(); i++)
                     {
                         GlobalDataModel.EtsGroupList.Remove(groupModel.ToArray()[i]);
