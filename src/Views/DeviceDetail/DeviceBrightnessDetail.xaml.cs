@@ -301,6 +301,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         string[] parameters = field.Split(',');
 
                         if (parameters.Length < 2) continue;
+                        brightnessValue = "";
                         foreach (string parameter in parameters)
                         {
                             var keyValue = parameter.Split('=');
@@ -346,20 +347,20 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         }
                        
                         #endregion
-                    }
                   
-                    var deviceInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
-                    if (deviceInfo == null) continue;
-                    var scene = deviceInfo.Scenes.FirstOrDefault(f => f.No == scsno);
-                    if (scene == null)
-                    {
-                        scene = new DeviceSceneModel() { No = scsno, IsEnabled = int.Parse(enb), Brightness = brightnessValue};
-                        deviceInfo.Scenes.Add(scene);
-                    }
-                    else
-                    {
-                        scene.IsEnabled = int.Parse(enb);
-                        scene.Brightness = brightnessValue;
+                        var deviceInfo = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
+                        if (deviceInfo == null) continue;
+                        var scene = deviceInfo.Scenes.FirstOrDefault(f => f.No == scsno);
+                        if (scene == null)
+                        {
+                            scene = new DeviceSceneModel() { No = scsno, IsEnabled = int.Parse(enb), Brightness = brightnessValue};
+                            deviceInfo.Scenes.Add(scene);
+                        }
+                        else
+                        {
+                            scene.IsEnabled = int.Parse(enb);
+                            scene.Brightness = brightnessValue;
+                        }
                     }
                 }
             });

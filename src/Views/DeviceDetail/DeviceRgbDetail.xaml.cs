@@ -348,6 +348,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     {
                         var items = set.Split(',');
                         if (items.Length < 2) continue;
+                        rgb = rgbw = brightness = "";
                         foreach (var item in items)
                         {
                             var data = item.Split('=');
@@ -427,33 +428,33 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             btn.Background = new SolidColorBrush(rgbaColor.Color);
 
                         }
-                    }
-                    // 视图模型将数据保存于并展示
-                    var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
-                    if (device == null) continue;
-                    var scene = device.Scenes.FirstOrDefault(f => f.No == scsno);
-                    var colour = !string.IsNullOrEmpty(rgb) ? rgb.ArraySplit() : rgbw.ArraySplit();
-                    var newScene = "";
-                    if (scene == null)
-                    {
-                        scene = new DeviceSceneModel() { No = scsno };
-                        newScene = scsno;
-                    }
-                    if (colour.Length > 3)
-                    {
-                        scene.ColourR = colour[1];
-                        scene.ColourG = colour[2];
-                        scene.ColourB = colour[3];
-                    }
-                    if (colour.Length > 4)
-                    {
-                        scene.ColourW = colour[4];
-                    }
-                    scene.IsEnabled = int.Parse(enb);
-                    scene.Brightness = brightness;
-                    if (!string.IsNullOrEmpty(newScene))
-                    {
-                        device.Scenes.Add(scene);
+                        // 视图模型将数据保存于并展示
+                        var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
+                        if (device == null) continue;
+                        var scene = device.Scenes.FirstOrDefault(f => f.No == scsno);
+                        var colour = !string.IsNullOrEmpty(rgb) ? rgb.ArraySplit() : rgbw.ArraySplit();
+                        var newScene = "";
+                        if (scene == null)
+                        {
+                            scene = new DeviceSceneModel() { No = scsno };
+                            newScene = scsno;
+                        }
+                        if (colour.Length > 3)
+                        {
+                            scene.ColourR = colour[1];
+                            scene.ColourG = colour[2];
+                            scene.ColourB = colour[3];
+                        }
+                        if (colour.Length > 4)
+                        {
+                            scene.ColourW = colour[4];
+                        }
+                        scene.IsEnabled = int.Parse(enb);
+                        scene.Brightness = brightness;
+                        if (!string.IsNullOrEmpty(newScene))
+                        {
+                            device.Scenes.Add(scene);
+                        }
                     }
                 }
             });

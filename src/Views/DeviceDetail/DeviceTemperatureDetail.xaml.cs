@@ -302,6 +302,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                         var parameters=field.Split(',');
                         if (parameters.Length < 2)
                             continue;
+                        ctt = bt = "";
                         foreach(var parameter in parameters)
                         {
                             var keyValue = parameter.Split('=');
@@ -356,28 +357,28 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             buttonColor.Background = new SolidColorBrush(CommonMethod.CalculateColorFromTemperature(ctt, viewModel.MinColourTemperature, viewModel.MaxColourTemperature));
 
                         }
-                    }
 
-                    //更新数据模型
-                    var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
-                    if (device == null) continue;
-                    var sceneModel = device.Scenes.FirstOrDefault(f => f.No == scsno);
-                    if (sceneModel == null)
-                    {
-                        sceneModel = new DeviceSceneModel()
+                        //更新数据模型
+                        var device = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
+                        if (device == null) continue;
+                        var sceneModel = device.Scenes.FirstOrDefault(f => f.No == scsno);
+                        if (sceneModel == null)
                         {
-                            No = scsno,
-                            ColourTemperature = ctt,
-                            IsEnabled = int.Parse(enb),
-                            Brightness=bt
-                        };
-                        device.Scenes.Add(sceneModel);
-                    }
-                    else
-                    {
-                        sceneModel.ColourTemperature = ctt;
-                        sceneModel.IsEnabled = int.Parse(enb);
-                        sceneModel.Brightness = bt;
+                            sceneModel = new DeviceSceneModel()
+                            {
+                                No = scsno,
+                                ColourTemperature = ctt,
+                                IsEnabled = int.Parse(enb),
+                                Brightness=bt
+                            };
+                            device.Scenes.Add(sceneModel);
+                        }
+                        else
+                        {
+                            sceneModel.ColourTemperature = ctt;
+                            sceneModel.IsEnabled = int.Parse(enb);
+                            sceneModel.Brightness = bt;
+                        }
                     }
                 }
             });

@@ -332,6 +332,7 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                     {
                         var paramArr = param.Split(',');
                         if (paramArr.Length < 2) { continue; }
+                        xy = bt = "";
                         foreach (var item in paramArr)
                         {
                             var kv = item.Split('=');
@@ -398,31 +399,31 @@ namespace DaliGatewayConfiguration.Views.DeviceDetail
                             RgbaColor rgbaColor = new RgbaColor((int)xyColor.R, (int)xyColor.G, (int)xyColor.B, 255);
                             colourButton.Background = rgbaColor.SolidColorBrush;
                         }
-                    }
 
-                    ///更新配置文件集合
-                    var dev = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
-                    if (dev == null)
-                        continue;
+                        ///更新配置文件集合
+                        var dev = GlobalDataModel.DeviceInfoList.FirstOrDefault(f => f.Channel == chal && f.DeviceAddress == adr);
+                        if (dev == null)
+                            continue;
 
-                    var dSceneModel = dev.Scenes.FirstOrDefault(f => f.No == scsno);
-                    var scInfo = SplitHelper.ArraySplit(xy);
-                    string save = "";
-                    if (dSceneModel == null)
-                    {
-                        dSceneModel = new DeviceSceneModel { No = scsno };
-                        save = scsno;
-                    }
-                    if (scInfo.Length > 2)
-                    {
-                        dSceneModel.ColourX = (double.Parse(scInfo[1]) / DcaConfiguration.XyConvertValue).ToString();
-                        dSceneModel.ColourY = (double.Parse(scInfo[2]) / DcaConfiguration.XyConvertValue).ToString();
-                    }
-                    dSceneModel.IsEnabled = int.Parse(enb);
-                    dSceneModel.Brightness = bt;
-                    if (!string.IsNullOrEmpty(save))
-                    {
-                        dev.Scenes.Add(dSceneModel);
+                        var dSceneModel = dev.Scenes.FirstOrDefault(f => f.No == scsno);
+                        var scInfo = SplitHelper.ArraySplit(xy);
+                        string save = "";
+                        if (dSceneModel == null)
+                        {
+                            dSceneModel = new DeviceSceneModel { No = scsno };
+                            save = scsno;
+                        }
+                        if (scInfo.Length > 2)
+                        {
+                            dSceneModel.ColourX = (double.Parse(scInfo[1]) / DcaConfiguration.XyConvertValue).ToString();
+                            dSceneModel.ColourY = (double.Parse(scInfo[2]) / DcaConfiguration.XyConvertValue).ToString();
+                        }
+                        dSceneModel.IsEnabled = int.Parse(enb);
+                        dSceneModel.Brightness = bt;
+                        if (!string.IsNullOrEmpty(save))
+                        {
+                            dev.Scenes.Add(dSceneModel);
+                        }
                     }
                 }
             });
