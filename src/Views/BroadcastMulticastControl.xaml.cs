@@ -94,6 +94,7 @@ namespace DaliGatewayConfiguration.Views
             this.viewModel.ColourTemperatureControlBackground = string.Empty;
             this.viewModel.ColourControl = string.Empty;
             this.viewModel.ColourControlModel = new ColourModel();
+            this.type = "0";
             var groupDevice = GlobalDataModel.EtsGroupList.FirstOrDefault(w => w.GroupNo == this.broad);
             if (groupDevice != null)
             {

@@ -207,12 +207,12 @@ namespace DaliGatewayConfiguration.Views
             Border border = sender as Border;
             double width = ItemsControlCard.ActualWidth;
             double height = ItemsControlCard.ActualHeight;
-            double pointerY = posOverWindow.Y;
+            double pointerY = posOverWindow.Y - downPosition.Y;
             double minTop = cardsOrigin.Y;
             double maxTop = cardsOrigin.Y + height - downY;
             if (minTop < pointerY && pointerY < maxTop)
             {
-                tmpPopup.VerticalOffset = pointerY - downPosition.Y;
+                tmpPopup.VerticalOffset = pointerY;
             }
             else if (pointerY > maxTop)
             {
@@ -297,6 +297,7 @@ namespace DaliGatewayConfiguration.Views
             SetOpacity(1);
 
             draggedElement.ReleaseMouseCapture();
+            draggedElement = null;
             Border border = sender as Border;
             DeviceInfoModel itemInfo = border.DataContext as DeviceInfoModel;
             //设备未启用，则不允许拖动

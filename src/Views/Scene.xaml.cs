@@ -283,7 +283,7 @@ namespace DaliGatewayConfiguration.Views
                 return;
             }
             data.IsChecked = enb == "1";
-            data.Brightness = string.IsNullOrEmpty(bt) ? "0%" : bt + "%";
+            data.Brightness = string.IsNullOrEmpty(bt) ? "0%" : bt.Split('%')[0] + "%";
             if (data.DeviceType == DeviceTypeEnum.RGB)
             {
                 data.ColourTemperature = nothing;
