@@ -177,7 +177,7 @@ namespace DaliGatewayConfiguration
             _project                  = initializationContext.Project;
             this.iInitializationContext = initializationContext;
             this.SetTitle();
-            if (!initializationContext.Project.AddinData.Any())
+            if (!initializationContext.Project.AddinData.Any(d => d.Id == ProjectNotesId))
             {
                 initializationContext.Project.AddinData.Add(ProjectNotesId, new byte[0]);
             }

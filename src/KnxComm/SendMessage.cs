@@ -315,7 +315,7 @@ namespace DaliGatewayConfiguration.KnxComm
                     // 线程休眠 n 秒（n=重发次数）
                     Thread.Sleep(1000 * msg.RepeateCount);
                     LogUtil.Error($"【第{msg.RepeateCount}重发送数据】{msg.Data}");
-                    KnxSendRead(msg);
+                    return KnxSendRead(msg);
                 }
 
                 LogUtil.Error($"【发送错误】{e}");
