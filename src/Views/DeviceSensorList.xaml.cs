@@ -207,18 +207,18 @@ namespace DaliGatewayConfiguration.Views
             Border border = sender as Border;
             double width = ItemsControlCard.ActualWidth;
             double height = ItemsControlCard.ActualHeight;
-            double pointerY = posOverWindow.Y - downPosition.Y;
+            double popupTop = posOverWindow.Y - downPosition.Y;
             double minTop = cardsOrigin.Y;
             double maxTop = cardsOrigin.Y + height - downY;
-            if (minTop < pointerY && pointerY < maxTop)
+            if (minTop < popupTop && popupTop < maxTop)
             {
-                tmpPopup.VerticalOffset = pointerY;
+                tmpPopup.VerticalOffset = popupTop;
             }
-            else if (pointerY > maxTop)
+            else if (popupTop > maxTop)
             {
                 tmpPopup.VerticalOffset = maxTop;
             }
-            else if (pointerY < minTop)
+            else if (popupTop < minTop)
             {
                 tmpPopup.VerticalOffset = minTop;
             }
